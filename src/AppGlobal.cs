@@ -1190,6 +1190,14 @@ namespace LorraRo
             });
         }
 
+        /// <summary>
+        /// Shows a message with one button, through DisplayAlert; the button's image is a file in the given app folder.
+        /// </summary>
+        public static Task<LorraRoPopUp> DisplayAlert(String Title, String message, String Button1text, String Button1_Image, AppPathType ImagePathType, LorraRoTheme theme)
+        {
+            return DisplayAlert(Title, new Label { Text = message }, theme, Button1text, string.IsNullOrEmpty(Button1_Image) ? "" : GetAppInternalDataPath(ImagePathType, Button1_Image));
+        }
+
         #endregion
 
         #endregion

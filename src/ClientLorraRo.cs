@@ -27,6 +27,14 @@ namespace LorraRo
         private string ServerServiceURL;
         private bool IsSSLignored;
         private bool canignoreSSL = AppGlobal.CanIgnoreSSL;
+        /// <summary>
+        /// The last good advertisement reply per product, shared by all clients; answers "" for a key never set.
+        /// </summary>
+        private static readonly AdCache mydata = new AdCache();
+        /// <summary>
+        /// How long, in minutes, ahead of now a cached advertisement is reckoned to stand.
+        /// </summary>
+        private const int pvtveryshort = 5;
 
         public ClientLorraRo()
         {
@@ -99,6 +107,13 @@ namespace LorraRo
             {
                 return false;
             }
+        }
+        /// <summary>
+        /// Accepts the server's certificate when it is valid, or when SSL errors may be ignored.
+        /// </summary>
+        private bool RemoteCertificateValidate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors)
+        {
+            return sslPolicyErrors == SslPolicyErrors.None || canignoreSSL;
         }
         /// <summary>
         /// Retrieves the app's store URL for a specific product ID.
@@ -557,6 +572,10 @@ namespace LorraRo
             }
             return null;
         }
+        private byte[] FileToBytes(HttpContent content)
+        {
+            return content.ReadAsByteArrayAsync().Result;
+        }
         private async Task<string> BytesToString(byte[] bytes)
         {
             var output = await Task.Run(() =>
@@ -791,6 +810,44 @@ namespace LorraRo
             }
 
             return 1;
+        }
+        /// <summary>
+        /// Streams a web file to a local path, reporting (bytes read, total) as it goes.
+        /// </summary>
+        /// <returns>0 - the file exists and the download was not forced; 1 - downloaded; -1 - failed.</returns>
+        public async Task<int> DownloadLargeWebFileAsync(string fileURL, string clientDestinationPath, CancellationToken token, int bufferSize, Action<long, long> DownloadProgress, bool forcedownload = false)
+        {
+            if (File.Exists(clientDestinationPath) && forcedownload == false)
+            {
+                return 0;
+            }
+            try
+            {
+                using var client = new HttpClient(new HttpClientHandler { ServerCertificateCustomValidationCallback = RemoteCertificateValidate });
+                using var response = await client.GetAsync(fileURL, HttpCompletionOption.ResponseHeadersRead, token);
+                if (!response.IsSuccessStatusCode)
+                {
+                    return -1;
+                }
+                long total = response.Content.Headers.ContentLength ?? 0;
+                long totalBytesRead = 0;
+                using var responseStream = await response.Content.ReadAsStreamAsync(token);
+                using var fileStream = new FileStream(clientDestinationPath, FileMode.Create, FileAccess.Write, FileShare.None, bufferSize, useAsync: true);
+                var buffer = new byte[bufferSize];
+                int bytesRead;
+                DownloadProgress(0, total);
+                while ((bytesRead = await responseStream.ReadAsync(buffer, 0, buffer.Length, token)) > 0)
+                {
+                    await fileStream.WriteAsync(buffer, 0, bytesRead, token);
+                    totalBytesRead += bytesRead;
+                    DownloadProgress(totalBytesRead, total);
+                }
+                return 1;
+            }
+            catch (Exception)
+            {
+                return -1;
+            }
         }
         /// <summary>
         /// Retrieves the profile image of a user asynchronously.
@@ -1145,6 +1202,17 @@ namespace LorraRo
         {
             var response = await AppComSecuredAsync(_Data);
             return response;
+        }
+
+        private sealed class AdCache
+        {
+            private readonly Dictionary<string, string> values = new Dictionary<string, string>();
+
+            public string this[string key]
+            {
+                get { lock (values) return values.TryGetValue(key, out var value) ? value : ""; }
+                set { lock (values) values[key] = value; }
+            }
         }
 
     }

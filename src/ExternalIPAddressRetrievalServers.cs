@@ -20,7 +20,10 @@ namespace LorraRo
         IPInfo = 2, 
         IPify=3, 
         iCanhazip=4, 
-        WtfisMyIP=5 
+        WtfisMyIP=5,
+        WhatIsMyIp = 6,
+        IfoConfig = 7,
+        IPLocation = 8
     }
 
     #endregion

@@ -112,6 +112,22 @@ namespace LorraRo
         NoInternetConnectivity = -32
     }
 
+    /// <summary>
+    /// What a probe of the service server found; NoInternetConnection shares ExecutionResult's code.
+    /// </summary>
+    public enum ServerCommResults
+    {
+        MainURL_OK = 0,
+        CantCommunicateWithServer = 2,
+        NoInternetConnection = -32
+    }
+
+    public enum ZipFileOps
+    {
+        Extract = 0,
+        Compress = 1
+    }
+
     public enum FeedType
     {
         RSS = 0,
@@ -215,6 +231,12 @@ namespace LorraRo
         Khaki = 5,
         Orange = 6,
         Gray = 7
+    }
+
+    public enum ProcessingOverlayState
+    {
+        Processing = 0,
+        Done = 1
     }
 
     public enum ProcessingAnimationType
@@ -453,7 +475,8 @@ namespace LorraRo
         BrowserAccess = 22,
         MobileApp = 23,
         OtherDevice = 24,
-        KindleFire = 25
+        KindleFire = 25,
+        Console = 26
     }
 
     public enum UserOS

@@ -169,5 +169,27 @@ namespace LorraRo.Models
             FeedType = FeedType.RSS;
             VideoUrl = "";
         }
+
+        /// <summary>
+        /// Fills the item from the 17 fields of one news reply item, in wire order; the category,
+        /// language, country, provider id, author, keywords and fetch date have no member here. A
+        /// publish date that does not parse keeps today's.
+        /// </summary>
+        public NewsItem(string id, string title, string imageUrl, string content, string link, string Description, string publishDate, string videoUrl, string logoFileName, string providerName,
+            string category, string language, string country, string providerID, string author, string keywords, string fetchedOn, int feedType) : this()
+        {
+            ID = id;
+            Title = title;
+            ImageUrl = imageUrl;
+            Content = content;
+            Link = link;
+            description = Description;
+            if (DateTime.TryParse(publishDate, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AdjustToUniversal | System.Globalization.DateTimeStyles.AssumeUniversal, out var published))
+                PublishDate = published;
+            VideoUrl = videoUrl;
+            LOGOFILENAME = logoFileName;
+            PROVIDERNAME = providerName;
+            FeedType = (FeedType)feedType;
+        }
     }
 }
