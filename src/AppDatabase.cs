@@ -80,7 +80,7 @@ namespace LorraRo
         protected async Task<SQLiteAsyncConnection> OpenDataBaseAsync()
         {
             var db = new SQLiteAsyncConnection(Helpers.Constants.DatabasePath,
-                                               Helpers.Constants.Flags);
+                                               Helpers.Constants.Flags, false);
             await Task.Delay(0);
             return db;
         }
@@ -356,7 +356,7 @@ namespace LorraRo
         public async Task<int> UpdateInstalledVersion()
         {
             var db = await OpenDataBaseAsync();
-            int returnData = await db.ExecuteAsync($"update SMsData set InstalledVersion=?", "265");
+            int returnData = await db.ExecuteAsync($"update SMsData set InstalledVersion=?", "312");
             await CloseDataBaseAsync(db);
             return returnData;
         }
@@ -375,21 +375,21 @@ namespace LorraRo
         public async Task<int> UpdateLastDataSyncedUpto(DateTime LastDataSyncedUpto_UniversalTime)
         {
             var db = await OpenDataBaseAsync();
-            int returnData = await db.ExecuteAsync($"update SMsData set LastDataSyncedUpto_UniversalTime=?", $"{LastDataSyncedUpto_UniversalTime}");
+            int returnData = await db.ExecuteAsync($"update SMsData set LastDataSyncedUpto_UniversalTime=?", LastDataSyncedUpto_UniversalTime);
             await CloseDataBaseAsync(db);
             return returnData;
         }
         public async Task<int> UpdateLastDataSyncedOn(DateTime LastDataSyncedOn_UniversalTime)
         {
             var db = await OpenDataBaseAsync();
-            int returnData = await db.ExecuteAsync($"update SMsData set LastDataSyncedOn_UniversalTime=?", $"{LastDataSyncedOn_UniversalTime}");
+            int returnData = await db.ExecuteAsync($"update SMsData set LastDataSyncedOn_UniversalTime=?", LastDataSyncedOn_UniversalTime);
             await CloseDataBaseAsync(db);
             return returnData;
         }
         public async Task<int> UpdateServerCommunicated()
         {
             var db = await OpenDataBaseAsync();
-            int returnData = await db.ExecuteAsync($"update SMsData set last_server_reached= ?,FailedTimesSinceLastCommunication=0 ", $"{DateTime.UtcNow}");
+            int returnData = await db.ExecuteAsync($"update SMsData set last_server_reached= ?,FailedTimesSinceLastCommunication=0 ", DateTime.UtcNow);
             await CloseDataBaseAsync(db);
             return returnData;
         }

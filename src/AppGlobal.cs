@@ -961,8 +961,8 @@ namespace LorraRo
                                     using (var response = await httpclient.GetAsync(GetActiveServiceServerURL + "api/assets/upgrade?file=" + LorraRoServerFileName))
                                     {
                                         
-                                            var apiResponse = await response.Content.ReadAsStringAsync();
-                                            File.WriteAllText(clientPath, apiResponse);
+                                            response.EnsureSuccessStatusCode();
+                                            File.WriteAllBytes(clientPath, await response.Content.ReadAsByteArrayAsync());
                                         
                                     }
                                 }
@@ -1030,7 +1030,8 @@ namespace LorraRo
 
                             string top = response.Content.ReadAsStringAsync().Result;
 
-                            System.Collections.Specialized.NameValueCollection upfiledetail2 = Newtonsoft.Json.JsonConvert.DeserializeObject<System.Collections.Specialized.NameValueCollection>(top);
+                            System.Collections.Specialized.NameValueCollection upfiledetail2 = new System.Collections.Specialized.NameValueCollection();
+                            foreach (var field in Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(top)) upfiledetail2.Add(field.Key, field.Value);
 
                             if (!string.IsNullOrEmpty(upfiledetail2.Get("PATH")) && !string.IsNullOrEmpty(upfiledetail2.Get("FILENAME")))
                             {

@@ -94,7 +94,7 @@ namespace LorraRo
                 using (var httpClient = new HttpClient())
                 {
                     var ping = new System.Net.NetworkInformation.Ping();
-                    var reply = await ping.SendPingAsync(URL.Replace("https://", ""), 100);
+                    var reply = await ping.SendPingAsync(new Uri(URL).Host, 100);
                     if (reply.Status  == System.Net.NetworkInformation.IPStatus.Success){
                         return true;
                     }
@@ -648,7 +648,7 @@ namespace LorraRo
                             if (CompositeBytes.Length > 0)
                             {
                                 await formData.CopyToAsync(_Data, stream: new System.IO.MemoryStream(CompositeBytes), token, DownProgress: UploadProgress);
-                                var responseStream = formData.ReadAsStreamAsync();
+                                var responseStream = (await client.PostAsync(HostURL, formData, token)).Content.ReadAsStreamAsync();
                                 if (responseStream != null)
                                 {
                                     string resp_Data;

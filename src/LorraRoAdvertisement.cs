@@ -729,7 +729,7 @@ public class LorraRoAdvertisement : View
                               imageLocalPath = AppGlobal.GetAppInternalDataPath(AppPathType.TEMP, AppGlobal.GetUniqueID() + ".png");
 
                           }
-                          else
+                          else if (!EnableLocalImageStorage)
                           {
                               imageLocalPath = "";
                           }
@@ -1062,10 +1062,8 @@ public class LorraRoAdvertisement : View
 
 
 
-            // The outer method returns "1" as soon as the background work is started, whatever the
-            // fetch later yields; the real status codes ("-32", "-1", "1", or the server's first
-            // field) live only in task1's result, which this method never awaits.
-            return "1";
+            // The outcome of the background work: "1", "-32", "-1", or the server's first field.
+            return await task1;
 
         }
         catch (Exception ex)

@@ -1,5 +1,6 @@
 -- The local database: SMsData and UserLocation hold one row each. APPSETTINGS is made from the
--- AppSettings class.
+-- AppSettings class. Values that AppDatabase writes under one name and reads under another are
+-- carried across by the triggers at the end.
 
 CREATE TABLE IF NOT EXISTS SMsData (
     DateTime TEXT NOT NULL DEFAULT '0001-01-01 00:00:00',
@@ -39,3 +40,33 @@ CREATE TABLE IF NOT EXISTS UserLocation (
     UserLorraRoPassword TEXT NOT NULL DEFAULT '',
     GPS_Latitude REAL, GPS_Longitude REAL
 );
+
+CREATE TRIGGER IF NOT EXISTS SMsData_IsAppEnabled AFTER UPDATE OF IsAppEnabled ON SMsData
+BEGIN
+    UPDATE APPSETTINGS SET AppStatus = NEW.IsAppEnabled;
+END;
+
+CREATE TRIGGER IF NOT EXISTS SMsData_PortraitImage AFTER UPDATE OF PageBackGroundPortraitImageFilename ON SMsData
+BEGIN
+    UPDATE APPSETTINGS SET PageBackGroundPortraitImageFilename = NEW.PageBackGroundPortraitImageFilename;
+END;
+
+CREATE TRIGGER IF NOT EXISTS SMsData_LandscapeImage AFTER UPDATE OF PageBackGroundLandscapeImageFilename ON SMsData
+BEGIN
+    UPDATE APPSETTINGS SET PageBackGroundLandscapeImageFilename = NEW.PageBackGroundLandscapeImageFilename;
+END;
+
+-- APPSETTINGS keeps its dates as .NET ticks: 621355968000000000 at 1970-01-01, 10000 a millisecond.
+CREATE TRIGGER IF NOT EXISTS SMsData_LastDataSyncedUpto AFTER UPDATE OF LastDataSyncedUpto_UniversalTime ON SMsData
+BEGIN
+    UPDATE APPSETTINGS SET LastDATASyncedUpto = 621355968000000000
+        + CAST(strftime('%s', NEW.LastDataSyncedUpto_UniversalTime) AS INTEGER) * 10000000
+        + CAST(substr(strftime('%f', NEW.LastDataSyncedUpto_UniversalTime), 4) AS INTEGER) * 10000;
+END;
+
+CREATE TRIGGER IF NOT EXISTS SMsData_LastDataSyncedOn AFTER UPDATE OF LastDataSyncedOn_UniversalTime ON SMsData
+BEGIN
+    UPDATE APPSETTINGS SET LastDATASyncedOn = 621355968000000000
+        + CAST(strftime('%s', NEW.LastDataSyncedOn_UniversalTime) AS INTEGER) * 10000000
+        + CAST(substr(strftime('%f', NEW.LastDataSyncedOn_UniversalTime), 4) AS INTEGER) * 10000;
+END;
