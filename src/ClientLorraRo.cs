@@ -32,7 +32,7 @@ namespace LorraRo
         /// </summary>
         private static readonly AdCache mydata = new AdCache();
         /// <summary>
-        /// How long, in minutes, ahead of now a cached advertisement is reckoned to stand.
+        /// The ad cache's time span, in minutes.
         /// </summary>
         private const int pvtveryshort = 5;
 

@@ -91,11 +91,12 @@ namespace LorraRo.Tests
         [Fact]
         public async Task FileTransfer_UploadThenDownloadTheSameBytes()
         {
-            var file = TempFile("transfer.txt", "a file to send " + Guid.NewGuid());
+            var file = Path.Combine(DataFolder, "transfer.bin");
+            File.WriteAllBytes(file, Guid.NewGuid().ToByteArray().Concat(ServedFile("ad-sneakers.png")).ToArray());
             var progress = new List<long>();
             var reply = await client.UploadFileToLorraRoServerAsync(file, LorraRo_ServerFileCategory.UserFiles, "u-1001", CancellationToken.None, 4096, (done, total) => progress.Add(done));
             Assert.Equal("00", reply[0]);
-            Assert.EndsWith("_transfer.txt", reply[1]);
+            Assert.EndsWith("_transfer.bin", reply[1]);
             Assert.Equal(new FileInfo(file).Length.ToString(), reply[2]);
             Assert.True(progress.Count > 1 && progress.Last() > new FileInfo(file).Length);
 

@@ -125,7 +125,7 @@ namespace LorraRo.Tests
             Assert.Equal("1", await ad.RetrieveAndDisplayAd());
             var picture = (UriImageSource)AdGrid(ad).Children.OfType<Image>().First().Source;
             Assert.Equal("services.lorraro.in", picture.Uri.Host);
-            Assert.Empty(AdGrid(ad).Children.OfType<Label>().Where(l => l.Text == "Light laptops" || l.Text == "Running shoes"));
+            Assert.DoesNotContain(AdGrid(ad).Children.OfType<Label>(), l => l.Text == "Light laptops" || l.Text == "Running shoes");
 
             DeviceStandIn.NetworkOn = false;
             Assert.Equal("-32", await ad.RetrieveAndDisplayAd());
