@@ -26,12 +26,6 @@ namespace LorraRo.Stubs
         static readonly StandInDisplay display = new StandInDisplay();
         static bool started;
 
-        /// <summary>The app, once Start has built it.</summary>
-        public static Microsoft.Maui.Controls.Application App { get; private set; }
-
-        /// <summary>The thread that plays the platform's UI thread.</summary>
-        public static Thread UiThread => UiDispatcher.Instance.Thread;
-
         /// <summary>Every address the app asked the browser to open, in order.</summary>
         public static IReadOnlyList<Uri> OpenedUris => browser.Opened;
 
@@ -74,8 +68,8 @@ namespace LorraRo.Stubs
                 var builder = MauiApp.CreateBuilder();
                 builder.UseMauiApp<StandInApplication>();
                 var mauiApp = builder.Build();
-                App = (Microsoft.Maui.Controls.Application)mauiApp.Services.GetService(typeof(IApplication));
-                App.Handler = new StandInApplicationHandler(new MauiContext(mauiApp.Services));
+                var app = (Microsoft.Maui.Controls.Application)mauiApp.Services.GetService(typeof(IApplication));
+                app.Handler = new StandInApplicationHandler(new MauiContext(mauiApp.Services));
             });
         }
 
@@ -103,11 +97,11 @@ namespace LorraRo.Stubs
         {
             public static readonly UiDispatcher Instance = new UiDispatcher();
             readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
-            public readonly Thread Thread;
+            readonly Thread thread;
 
             UiDispatcher()
             {
-                Thread = new Thread(() =>
+                thread = new Thread(() =>
                 {
                     SynchronizationContext.SetSynchronizationContext(new UiContext(this));
                     foreach (var work in queue.GetConsumingEnumerable())
@@ -116,10 +110,10 @@ namespace LorraRo.Stubs
                         catch (Exception e) { Console.Error.WriteLine("UI thread: " + e); }
                     }
                 }) { IsBackground = true, Name = "UI" };
-                Thread.Start();
+                thread.Start();
             }
 
-            public bool IsDispatchRequired => Thread.CurrentThread != Thread;
+            public bool IsDispatchRequired => Thread.CurrentThread != thread;
 
             public bool Dispatch(Action action)
             {
