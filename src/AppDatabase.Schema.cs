@@ -28,6 +28,9 @@ namespace LorraRo
             }
         }
 
-        protected async Task CloseDataBaseAsync(SQLiteAsyncConnection db) => await db.CloseAsync();
+        /// <summary>
+        /// Ends a call. Every call shares sqlite-net's one pooled connection for the file, so it stays open for the calls still running.
+        /// </summary>
+        protected Task CloseDataBaseAsync(SQLiteAsyncConnection db) => Task.CompletedTask;
     }
 }

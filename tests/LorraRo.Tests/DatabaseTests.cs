@@ -13,6 +13,7 @@ namespace LorraRo.Tests
         [Fact]
         public async Task FreshDatabase_EveryGetterReadsADefault()
         {
+            SQLite.SQLiteAsyncConnection.ResetPool();
             File.Delete(Helpers.Constants.DatabasePath);
             var fresh = new AppDatabase();
 
@@ -133,6 +134,18 @@ namespace LorraRo.Tests
             Assert.Equal(0, await db.DaysBeforeLastServerCommunicated());
             Assert.Equal(0, await db.GetServerComFailedTimes());
             Assert.InRange(await db.GetLastServerCommunicatedOnUTC(), DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow);
+        }
+
+        [Fact]
+        public async Task OverlappingCalls_LoseNoSaveAndNoReadThrows()
+        {
+            await db.SaveAppCountryName(TextEncryption.Encrypt("Kenya", AppGlobal.GetPassword));
+            for (var i = 0; i < 40; i++)
+            {
+                AppGlobal.UserSelectedCountryName = "Kenya " + i;
+                await Task.WhenAll(Enumerable.Range(0, 5).Select(_ => db.GetUserCityName()));
+                await Until(() => TextEncryption.Decrypt(db.GetAppCountryName().Result, AppGlobal.GetPassword) == "Kenya " + i, 2);
+            }
         }
 
         [Fact]
