@@ -466,6 +466,8 @@ namespace LorraRo
             var db = await OpenDataBaseAsync();
             int result = await db.ExecuteAsync($"update SMsData set PageBackGroundPortraitImageFilename =? ", filename);
             await CloseDataBaseAsync(db);
+            AppGlobal.PageBackGroundPortraitImageFileName = filename;
+            AppGlobal.OnBackgroundImageChanged();
             return result;
         }
         public async Task<int> SavePageBackGroundLandscapeImageFilename(string filename)
@@ -473,6 +475,8 @@ namespace LorraRo
             var db = await OpenDataBaseAsync();
             int result = await db.ExecuteAsync($"update SMsData set PageBackGroundLandscapeImageFilename =? ", filename);
             await CloseDataBaseAsync(db);
+            AppGlobal.PageBackGroundLandscapeImageFileName = filename;
+            AppGlobal.OnBackgroundImageChanged();
             return result;
         }
     }

@@ -148,6 +148,11 @@ namespace LorraRo
         /// </summary>
         internal static bool IsBackImageChanged = false;
 
+        /// <summary>
+        /// Tells every live page that a background image name was saved
+        /// </summary>
+        internal static void OnBackgroundImageChanged() => BackgroundImageChanged?.Invoke(AppMainPage, EventArgs.Empty);
+
         #endregion
 
         #region Adveriesment 

@@ -59,22 +59,24 @@ namespace LorraRo.Tests
         }
 
         [Fact]
-        public async Task LorraRoPage_BackgroundFollowsTheScreensOrientation()
+        public async Task LorraRoPage_ShowsTheSavedBackgroundByScreenShape()
         {
-            AppGlobal.PageBackGroundPortraitImageFileName = "tall.png";
-            AppGlobal.PageBackGroundLandscapeImageFileName = "wide.png";
-            foreach (var name in new[] { "tall.png", "wide.png" })
+            foreach (var name in new[] { "portrait.png", "landscape.png" })
                 File.WriteAllBytes(AppGlobal.GetAppInternalDataPath(AppPathType.System, name), ServedFile("ad-sneakers.png"));
+            static string Shown(LorraRoPage page) => (((Image)((AbsoluteLayout)page.Content).Children[0]).Source as FileImageSource)?.File;
 
             DeviceStandIn.SetScreen(1080, 2400);
-            var page = new LorraRoPage();
-            page.SetPageContent(new Label());
-            var background = (Image)((AbsoluteLayout)page.Content).Children[0];
-            await Until(() => (background.Source as FileImageSource)?.File == AppGlobal.GetAppInternalDataPath(AppPathType.System, "tall.png"));
+            var open = new LorraRoPage();
+            open.SetPageContent(new Label());
+            var db = new AppDatabase();
+            await db.SavePageBackGroundPortraitImageFilename("portrait.png");
+            await db.SavePageBackGroundLandscapeImageFilename("landscape.png");
+            await Until(() => Shown(open) == AppGlobal.GetAppInternalDataPath(AppPathType.System, "portrait.png"));
 
             DeviceStandIn.SetScreen(2400, 1080);
-            page.SetBackgroundImage();
-            await Until(() => (background.Source as FileImageSource)?.File == AppGlobal.GetAppInternalDataPath(AppPathType.System, "wide.png"));
+            var opened = new LorraRoPage();
+            opened.SetPageContent(new Label());
+            await Until(() => Shown(opened) == AppGlobal.GetAppInternalDataPath(AppPathType.System, "landscape.png"));
         }
 
         private static Grid AdGrid(LorraRoAdvertisement ad) => (Grid)ad.GetControl().Content;
