@@ -28,7 +28,7 @@ namespace LorraRo
         private bool IsSSLignored;
         private bool canignoreSSL = AppGlobal.CanIgnoreSSL;
         /// <summary>
-        /// The last good advertisement reply per product, shared by all clients; answers "" for a key never set.
+        /// The last advertisement reply per product that is not empty or "error" (failure codes included), shared by all clients; answers "" for a key never set.
         /// </summary>
         private static readonly AdCache mydata = new AdCache();
         /// <summary>
@@ -474,6 +474,7 @@ namespace LorraRo
                 try
                 {
                     HttpResponseMessage response = await _httpClient.GetAsync(imageUrl);
+                    response.EnsureSuccessStatusCode();
                     Output = await response.Content.ReadAsByteArrayAsync();
                 }
                 catch (Exception ex)

@@ -415,9 +415,11 @@ public class LorraRoAdvertisement : View
                 return "";
             }
 
-            // Resetting adid first blocks taps on stale content while a new offer is loading.
+            // Resetting adid first blocks taps on stale content while a new offer is loading; the
+            // last offer's picture path is dropped so this offer's picture is downloaded.
             tapped = false;
             adid = "";
+            imageLocalPath = "";
 
 
             // All network and file work runs on a thread-pool task; every control change inside it
@@ -448,7 +450,7 @@ public class LorraRoAdvertisement : View
                       {
                           var downloaded = await AppGlobal.DownloadSystemFile("1aa7e45ca216321c0.pss", AppGlobal.GetAppInternalDataPath(AppPathType.System, "1aa7e45ca216321c0.gif"), true, false);
 
-                          if (downloaded == 1)
+                          if (downloaded == 0)
                           {
                               var showTask = MainThread.InvokeOnMainThreadAsync(() =>
                               {
@@ -685,7 +687,7 @@ public class LorraRoAdvertisement : View
                           if (System.IO.File.Exists(AppGlobal.GetAppInternalDataPath(AppPathType.System, ProviderLogoServerFile.IndexOf(".") == -1 ? ProviderLogoServerFile + ".pss" : ProviderLogoServerFile)) == false)
                           {
 
-                              re = await AppGlobal.DownloadSystemFile(ProviderLogoServerFile, AppGlobal.GetAppInternalDataPath(AppPathType.System, ProviderLogoServerFile.IndexOf(".") == -1 ? ProviderLogoServerFile + ".pss" : ProviderLogoServerFile), true, false);
+                              re = await AppGlobal.DownloadSystemFile(ProviderLogoServerFile, AppGlobal.GetAppInternalDataPath(AppPathType.System, ProviderLogoServerFile.IndexOf(".") == -1 ? ProviderLogoServerFile + ".pss" : ProviderLogoServerFile), true, false) == 0 ? 1 : 2;
 
                               if (re != 1)
                               {

@@ -88,7 +88,10 @@ namespace LorraRo
                 Close();
         }
 
-        internal void Close()
+        /// <summary>
+        /// Takes the popup away, from the MainPage that shows it or from the modal stack.
+        /// </summary>
+        public void Close()
         {
             MainThread.BeginInvokeOnMainThread(() =>
             {

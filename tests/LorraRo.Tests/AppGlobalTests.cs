@@ -177,6 +177,11 @@ namespace LorraRo.Tests
 
             ((IButtonController)ok).SendClicked();
             await Until(() => host.Count == 1);
+
+            var kept = await AppGlobal.DisplayAlert("Pick", null, LorraRoTheme.Green, YesNoTheme: true, AutoCloseOnButtonAction: false);
+            await Until(() => host.Count == 2);
+            kept.Close();
+            await Until(() => host.Count == 1);
         }
 
         private static List<LorraRoButton> Buttons(Element root) =>

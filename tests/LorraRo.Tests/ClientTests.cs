@@ -112,6 +112,10 @@ namespace LorraRo.Tests
 
             var old = await client.UploadFileToLorraRoServerAsyncOLD(file, LorraRo_ServerFileCategory.ProductFiles, "u-1001", CancellationToken.None, 4096, (done, total) => { });
             Assert.Equal("ProductFiles", old[3]);
+
+            ServerStandIn.Unavailable["services.lorraro.com"] = true;
+            Assert.Equal(-1, await client.DownloadFileFromLorraRoServerAsync("no-such-file", Path.Combine(DataFolder, "none"), CancellationToken.None, 4096, (done, total) => { }));
+            Assert.False(File.Exists(Path.Combine(DataFolder, "none")));
         }
 
         [Fact]
@@ -119,6 +123,7 @@ namespace LorraRo.Tests
         {
             Assert.Equal(ServedFile("ad-laptop.png"), await client.GetImageFromServerAsync("ad-laptop.png"));
             Assert.Equal(ServedFile("ad-sneakers.png"), await client.DownloadWebImageAsync("https://services.lorraro.us/fpush/img/ad-sneakers.png"));
+            Assert.Null(await client.DownloadWebImageAsync("https://services.lorraro.us/fpush/img/none.png"));
 
             var target = Path.Combine(DataFolder, "large.png");
             File.Delete(target);

@@ -84,12 +84,20 @@ namespace LorraRo.Tests
         [Fact]
         public async Task Advertisement_ShowsTitlePicturePromoAndLogo()
         {
+            var gif = AppGlobal.GetAppInternalDataPath(AppPathType.System, "1aa7e45ca216321c0.gif");
+            var logoFile = AppGlobal.GetAppInternalDataPath(AppPathType.System, "provider-shopmart.png");
+            File.Delete(gif);
+            File.Delete(logoFile);
             var ad = new LorraRoAdvertisement(AdDisplayType.Normal, 300, 320, true);
             ad.SetAdvertisementTypes(AdProductType.Computer, AdProductType.Software);
+            var grid = AdGrid(ad);
+            var loading = grid.Children.OfType<Image>().ElementAt(1);
+            var loadingShown = false;
+            loading.PropertyChanged += (s, e) => loadingShown |= loading.IsVisible && (loading.Source as FileImageSource)?.File == gif;
 
             Assert.Equal("1", await ad.RetrieveAndDisplayAd());
 
-            var grid = AdGrid(ad);
+            Assert.True(loadingShown);
             var labels = grid.Children.OfType<Label>().ToList();
             Assert.Equal("Light laptops", labels[0].Text);
             Assert.Equal("<b>20% off</b>", labels[1].Text);
@@ -98,8 +106,13 @@ namespace LorraRo.Tests
             Assert.Equal(new Size(400, 200), await AppGlobal.GraphicsServices.GetImageSizeAsync(picture));
             var logo = grid.Children.OfType<Border>().Single();
             Assert.True(logo.IsVisible);
-            Assert.NotNull(((Image)logo.Content).Source);
+            Assert.Equal(logoFile, ((FileImageSource)((Image)logo.Content).Source).File);
             Assert.Equal(320, ad.GetControl().WidthRequest);
+
+            ad.SetAdvertisementTypes(AdProductType.Sports);
+            Assert.Equal("1", await ad.RetrieveAndDisplayAd());
+            Assert.Equal("Running shoes", grid.Children.OfType<Label>().First().Text);
+            Assert.Equal(new Size(150, 800), await AppGlobal.GraphicsServices.GetImageSizeAsync(((FileImageSource)grid.Children.OfType<Image>().First().Source).File));
         }
 
         [Fact]
