@@ -41,7 +41,7 @@ namespace LorraRo
             servercode = AppGlobal.ActiveServiceServerCode;
             ServerServiceURL = $"https://{servercode.ToString().Replace("_", ".")}/";
         }
-        public ClientLorraRo(LorraRoServers serviceServer, bool CanIgnoreSSL = true)
+        public ClientLorraRo(LorraRoServers serviceServer, bool CanIgnoreSSL = false)
         {
             servercode = serviceServer;
             ServerServiceURL = $"https://{servercode.ToString().Replace("_", ".")}/";
@@ -66,7 +66,7 @@ namespace LorraRo
             }
             return false;
         }
-        public void SwitchServer(LorraRoServers serviceServer, bool CanIgnoreSSL = true)
+        public void SwitchServer(LorraRoServers serviceServer, bool CanIgnoreSSL = false)
         {
             servercode = serviceServer;
             ServerServiceURL = $"https://{servercode.ToString().Replace("_", ".")}/";
@@ -161,7 +161,7 @@ namespace LorraRo
             List<string> _Data = new List<string>();
             _Data.AddRange(new string[] { "", "any", "none", "null" });
             var response = await AppComSecuredAsync(_Data);
-            return response[3].ToString();
+            return response.ElementAtOrDefault(3) ?? "";
         }
         /// <summary>
         /// Retrieves the external IP address from one of the available servers.
@@ -289,7 +289,7 @@ namespace LorraRo
             _Data.Add(From);
             _Data.Add(To);
             List<string> rFile = await AppComSecuredAsync(_Data);
-            return rFile[1];
+            return rFile.ElementAtOrDefault(1) ?? "";
         }
         /// <summary>
         /// Retrieves the exchange rate currency list from the server.
@@ -454,7 +454,7 @@ namespace LorraRo
                 _Data.Add(s);
             }
             List<string> resp = await AppComSecuredAsync(_Data);
-            return resp[1];
+            return resp.ElementAtOrDefault(1) ?? "";
         }
 
         #endregion
@@ -958,7 +958,7 @@ namespace LorraRo
                 _Data.Add(s);
             }
             List<string> resp = await AppComSecuredAsync(_Data);
-            return resp[0];
+            return resp.ElementAtOrDefault(0) ?? "";
         }
         #endregion
         #region NEWS TRANSPORT
@@ -981,7 +981,7 @@ namespace LorraRo
             List<string> _data = new List<string>() { "44" };
             _data.Add(serverfilename);
             var resp = await AppComSecuredAsync(_data);
-            if(resp[0] == "response")
+            if(resp.ElementAtOrDefault(0) == "response")
             {
                 var resp2 = await AppComSecuredAsync(new List<string> { "41", "guide" });
                 if (resp2.Last() == "active")
@@ -1177,7 +1177,7 @@ namespace LorraRo
                 _data.Add(s);
             }
             var response = await AppComSecuredAsync(_data);
-            return response[0];
+            return response.ElementAtOrDefault(0) ?? "";
         }
         /// <summary>
         /// Gets a list of currently available news categories.

@@ -1,5 +1,11 @@
 using System.Data;
+using System.Net;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using LorraRo.Stubs;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
 
 namespace LorraRo.Tests
 {
@@ -38,6 +44,8 @@ namespace LorraRo.Tests
         {
             Assert.Equal("127.0.0.1", await client.GetClientIPAddressAsync());
             Assert.Equal("127.0.0.1", await client.GetExternalIPAddressAsync());
+            ServerStandIn.Unavailable["services.lorraro.com"] = true;
+            Assert.Equal("", await client.GetClientIPAddressAsync());
 
             foreach (var host in new[] { "ipinfo.io", "ifconfig.me", "api.ipify.org", "iplocation.com" })
                 ServerStandIn.Unavailable[host] = true;
@@ -132,6 +140,21 @@ namespace LorraRo.Tests
             Assert.Equal(ServedFile("ad-laptop.png"), File.ReadAllBytes(target));
             Assert.Equal((ServedFile("ad-laptop.png").LongLength, ServedFile("ad-laptop.png").LongLength), seen);
             Assert.Equal(-1, await client.DownloadLargeWebFileAsync("https://services.lorraro.com/fpush/data/none.png", Path.Combine(DataFolder, "none.png"), CancellationToken.None, 1000, (done, total) => { }));
+
+            // A server whose certificate nothing trusts is refused, unless the caller allows it.
+            using var key = RSA.Create(2048);
+            var untrusted = new CertificateRequest("CN=untrusted", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1).CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1));
+            var builder = WebApplication.CreateSlimBuilder();
+            builder.WebHost.ConfigureKestrel(k => k.Listen(IPAddress.Loopback, 0, l => l.UseHttps(untrusted)));
+            await using var server = builder.Build();
+            server.Run(ctx => ctx.Response.WriteAsync("served"));
+            await server.StartAsync();
+            var url = server.Urls.First() + "/file";
+            client.SwitchServer(LorraRoServers.services_lorraro_com);
+            Assert.Equal(-1, await client.DownloadLargeWebFileAsync(url, target, CancellationToken.None, 1000, (done, total) => { }, true));
+            client.CanIgnoreSSL = true;
+            Assert.Equal(1, await client.DownloadLargeWebFileAsync(url, target, CancellationToken.None, 1000, (done, total) => { }, true));
+            Assert.Equal("served", File.ReadAllText(target));
 
             Assert.Equal(new[] { "1", "notes-portrait.png", "notes-landscape.png" }, await client.GetAppBackGroundImageServerFilenames("lorraro.notes"));
         }
