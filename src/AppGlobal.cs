@@ -814,8 +814,8 @@ namespace LorraRo
                                 }
 
                                 //make sure file is deleted before extraction
-                                var DirtodelName = spath + "\\" + FileNameExtractor(LorraRoServerFileName);
-                                var DirtodelNameNoExt = Path.GetFileNameWithoutExtension(DirtodelName);
+                                var DirtodelName = Path.Combine(spath, FileNameExtractor(LorraRoServerFileName));
+                                var DirtodelNameNoExt = Path.Combine(spath, Path.GetFileNameWithoutExtension(DirtodelName));
 
                                 if (System.IO.Directory.Exists(DirtodelNameNoExt))
                                 {
@@ -829,11 +829,11 @@ namespace LorraRo
                                 ZipManager(clientPath, spath, ZipFileOps.Extract).Wait();
 
                                 //make sure to include _i_ as prefix 
-                                System.IO.File.Copy(@spath + "\\_i_" + Path.GetFileNameWithoutExtension(LorraRoServerFileName) + "\\" + LorraRoServerFileName, clientPath, true);
+                                System.IO.File.Copy(Path.Combine(spath, "_i_" + Path.GetFileNameWithoutExtension(LorraRoServerFileName), LorraRoServerFileName), clientPath, true);
 
-                                if (System.IO.Directory.Exists(spath + "\\_i_" + Path.GetFileNameWithoutExtension(LorraRoServerFileName)))
+                                if (System.IO.Directory.Exists(Path.Combine(spath, "_i_" + Path.GetFileNameWithoutExtension(LorraRoServerFileName))))
                                 {
-                                    System.IO.Directory.Delete(spath + "\\_i_" + Path.GetFileNameWithoutExtension(LorraRoServerFileName), true);
+                                    System.IO.Directory.Delete(Path.Combine(spath, "_i_" + Path.GetFileNameWithoutExtension(LorraRoServerFileName)), true);
                                 }
 
                                 System.Threading.Thread.Sleep(1000);
@@ -861,7 +861,7 @@ namespace LorraRo
                             fullpath = "NoAds/Warner.bundle.pss";
                         }
 
-                        var stream = Microsoft.Maui.Storage.FileSystem.OpenAppPackageFileAsync(fullpath).Result;
+                        using var stream = Microsoft.Maui.Storage.FileSystem.OpenAppPackageFileAsync(fullpath).Result;
                         if (stream != null)
                         {
                             using (var fs = File.OpenWrite(clientPath))
@@ -888,8 +888,8 @@ namespace LorraRo
                                     }
 
                                     //make sure file is deleted before extraction
-                                    var DirtodelName = spath + "\\" + FileNameExtractor(LorraRoServerFileName);
-                                    var DirtodelNameNoExt = Path.GetFileNameWithoutExtension(DirtodelName);
+                                    var DirtodelName = Path.Combine(spath, FileNameExtractor(LorraRoServerFileName));
+                                    var DirtodelNameNoExt = Path.Combine(spath, Path.GetFileNameWithoutExtension(DirtodelName));
 
                                     if (System.IO.Directory.Exists(DirtodelNameNoExt))
                                     {
@@ -903,10 +903,10 @@ namespace LorraRo
                                     ZipManager(clientPath, spath, ZipFileOps.Extract).Wait();
 
                                     //make sure to include _i_ as prefix if last is not bundle
-                                    System.IO.File.Copy(@spath + "\\_i_" + Path.GetFileNameWithoutExtension(LorraRoServerFileName) + "\\" + LorraRoServerFileName, clientPath, true);
-                                    if (System.IO.Directory.Exists(spath + "\\_i_" + Path.GetFileNameWithoutExtension(LorraRoServerFileName)))
+                                    System.IO.File.Copy(Path.Combine(spath, "_i_" + Path.GetFileNameWithoutExtension(LorraRoServerFileName), LorraRoServerFileName), clientPath, true);
+                                    if (System.IO.Directory.Exists(Path.Combine(spath, "_i_" + Path.GetFileNameWithoutExtension(LorraRoServerFileName))))
                                     {
-                                        System.IO.Directory.Delete(spath + "\\_i_" + Path.GetFileNameWithoutExtension(LorraRoServerFileName), true);
+                                        System.IO.Directory.Delete(Path.Combine(spath, "_i_" + Path.GetFileNameWithoutExtension(LorraRoServerFileName)), true);
                                     }
 
                                     System.Threading.Thread.Sleep(1000);
@@ -1031,7 +1031,8 @@ namespace LorraRo
 
                             form.Add(new ByteArrayContent(System.IO.File.ReadAllBytes(UploadableFileNameWithPath)), "files", Path.GetFileName(UploadableFileNameWithPath));
 
-                            HttpResponseMessage response = new HttpClient().PostAsync(webAddress, form).Result;
+                            using HttpClient client = new HttpClient();
+                            using HttpResponseMessage response = client.PostAsync(webAddress, form).Result;
 
                             string top = response.Content.ReadAsStringAsync().Result;
 
@@ -1127,7 +1128,7 @@ namespace LorraRo
 
             var pop = new LorraRoPopUp(Title, content, theme.ToString().Replace("_", " "), button1, button2, button3);
 
-            return Task.Run(() =>
+            return MainThread.InvokeOnMainThreadAsync(() =>
             {
                 if (AppGlobal.ApplicationMainPage is MainPage)
                 {
@@ -1172,7 +1173,7 @@ namespace LorraRo
         {
             var pop = new LorraRoPopUp(Title, content, theme.ToString().Replace("_", " "), Button1text, Button1_Image, Button2text, Button2_Image, Button3text, Button3_Image, YesNoTheme, UserAction, AutoCloseOnButtonAction);
 
-            return Task.Run(() =>
+            return MainThread.InvokeOnMainThreadAsync(() =>
             {
                 if (AppGlobal.ApplicationMainPage is MainPage)
                 {
@@ -1309,14 +1310,10 @@ namespace LorraRo
                         {
                             string destinationDirectory = sDirectory;
 
-                            if (Directory.Exists(destinationDirectory) == true)
-                            {
-                                Directory.Delete(destinationDirectory, true);
-                            }
-
+                            // The destination holds the archive itself, so it is extracted over, not emptied first.
                             Directory.CreateDirectory(destinationDirectory);
 
-                            ZipFile.ExtractToDirectory(sSource, destinationDirectory);
+                            ZipFile.ExtractToDirectory(sSource, destinationDirectory, true);
                         }
 
                         if (File.Exists(sSource))

@@ -1,4 +1,6 @@
 using LorraRo.Stubs;
+using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Storage;
 
@@ -77,6 +79,14 @@ namespace LorraRo.Tests
             await Until(() => FindLabel(overlay, "33%"));
             // Extraction is compiled for Android and Windows only; here the copy of the extracted file fails.
             Assert.Equal(-1, result);
+
+            // What an extraction leaves is copied over the download, and its folder removed.
+            var extracted = Path.Combine(AppGlobal.GetAppInternalDataPath(AppPathType.TEMP), "_i_help.pages");
+            Directory.CreateDirectory(extracted);
+            File.WriteAllText(Path.Combine(extracted, "help.pages.zip"), "help pages");
+            Assert.Equal(0, await AppGlobal.DownloadAndExtractSystemFiles("help.pages.zip", target));
+            Assert.Equal("help pages", File.ReadAllText(target));
+            Assert.False(Directory.Exists(extracted));
         }
 
         private static bool FindLabel(Element root, string text) =>
@@ -134,6 +144,8 @@ namespace LorraRo.Tests
         public async Task DisplayAlert_ModalOnAPlainPageAndButtonsReportTheirNumber()
         {
             var main = new ContentPage();
+            var pushes = new ModalPushes();
+            ((NavigationProxy)main.Navigation).Inner = pushes;
             AppGlobal.ApplicationMainPage = main;
             var pressed = new List<int>();
 
@@ -157,6 +169,19 @@ namespace LorraRo.Tests
             Assert.Equal(new[] { 2, 1 }, pressed);
             await Task.Delay(200);
             Assert.Contains(kept, main.Navigation.ModalStack);
+            Assert.Equal(new[] { true, true, true }, pushes.OnUiThread);
+        }
+
+        /// <summary>Records whether each modal page was pushed on the UI thread.</summary>
+        private class ModalPushes : NavigationProxy
+        {
+            public readonly List<bool> OnUiThread = new List<bool>();
+
+            protected override Task OnPushModal(Page modal, bool animated)
+            {
+                OnUiThread.Add(MainThread.IsMainThread);
+                return base.OnPushModal(modal, animated);
+            }
         }
 
         [Fact]
