@@ -49,9 +49,6 @@ namespace LorraRo
             titletext.LineBreakMode = LineBreakMode.NoWrap;
             titlebarGrid.Add(titletext, 0, 0);
             this.Title = AppInfo.Current.Name;
-            // When the background changes anywhere in the app, every live page reloads its own
-            // image.
-            AppGlobal.BackgroundImageChanged += delegate { SetBackgroundImage(); }; 
         }
         
         /// <summary>
@@ -172,6 +169,7 @@ namespace LorraRo
         /// </summary>
         public void SetPageContent(View v)
         {
+            tabs = null;
             AbsoluteLayout root = new AbsoluteLayout
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -269,7 +267,7 @@ namespace LorraRo
             }
         }
 
-        private void OnBackImageChanged()
+        private void OnBackImageChanged(Page imagename, EventArgs e)
         {
             SetBackgroundImage();
         }
@@ -301,11 +299,13 @@ namespace LorraRo
         }
         /// <summary>
         /// The shared title bar is attached every time the page appears, and this page becomes the
-        /// app's current main page.
+        /// app's current main page. While it shows, a background changed anywhere in the app
+        /// reloads its image.
         /// </summary>
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            AppGlobal.BackgroundImageChanged += OnBackImageChanged;
             if (MainThread.IsMainThread)
             {
                 SetBackgroundImage();
@@ -324,11 +324,13 @@ namespace LorraRo
         }
 
         /// <summary>
-        /// Detaches the title view so the next page can attach its own.
+        /// Detaches the title view so the next page can attach its own, and stops following
+        /// background changes until the page shows again.
         /// </summary>
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            AppGlobal.BackgroundImageChanged -= OnBackImageChanged;
             if (MainThread.IsMainThread)
             {
                 if (titlebarGrid != null)

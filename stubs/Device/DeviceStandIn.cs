@@ -2,8 +2,9 @@
 // The portable net10.0 build of MAUI has the controls but no platform, so this file does only the
 // host's part: a UI thread with its dispatcher, a built MauiApp whose Application carries a
 // MauiContext (MainThread and the animations need both), and the platform services the library
-// reads (file system, connectivity, app info, browser, display). MAUI's hooks for these
-// (SetCurrent/SetDefault) are internal in the portable build, so they are reached by reflection.
+// reads (file system, connectivity, app info, browser, display), and a window to show a page in.
+// MAUI's hooks for these (SetCurrent/SetDefault, AddWindow) are internal in the portable build, so
+// they are reached by reflection.
 // No logic of the library's own lives here.
 using System.Collections.Concurrent;
 using System.Reflection;
@@ -42,6 +43,13 @@ namespace LorraRo.Stubs
             foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>())
                 send.Invoke(tap, new object[] { view, null });
         }
+
+        /// <summary>Shows the page in a window of the app and makes it appear, as the platform does.</summary>
+        public static void Show(Page page) => UiDispatcher.Instance.Invoke(() =>
+        {
+            typeof(Microsoft.Maui.Controls.Application).GetMethod("AddWindow", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(Microsoft.Maui.Controls.Application.Current, new object[] { new Window(page) });
+            page.SendAppearing();
+        });
 
         /// <summary>Sets the screen size the device reports.</summary>
         public static void SetScreen(double width, double height) => display.Set(width, height);

@@ -68,6 +68,7 @@ namespace LorraRo.Tests
             DeviceStandIn.SetScreen(1080, 2400);
             var open = new LorraRoPage();
             open.SetPageContent(new Label());
+            DeviceStandIn.Show(open);
             var db = new AppDatabase();
             await db.SavePageBackGroundPortraitImageFilename("portrait.png");
             await db.SavePageBackGroundLandscapeImageFilename("landscape.png");
@@ -77,6 +78,14 @@ namespace LorraRo.Tests
             var opened = new LorraRoPage();
             opened.SetPageContent(new Label());
             await Until(() => Shown(opened) == AppGlobal.GetAppInternalDataPath(AppPathType.System, "landscape.png"));
+
+            // A page out of view leaves a change alone until it shows again.
+            open.SendDisappearing();
+            await db.SavePageBackGroundLandscapeImageFilename("landscape.png");
+            await Task.Delay(200);
+            Assert.Equal(AppGlobal.GetAppInternalDataPath(AppPathType.System, "portrait.png"), Shown(open));
+            open.SendAppearing();
+            await Until(() => Shown(open) == AppGlobal.GetAppInternalDataPath(AppPathType.System, "landscape.png"));
         }
 
         private static Grid AdGrid(LorraRoAdvertisement ad) => (Grid)ad.GetControl().Content;
