@@ -328,8 +328,8 @@ public class LorraRoAdvertisement : View
         tapped = true;
 
 
-        // The open and pulse run on the UI thread without being awaited, so the click report is
-        // sent at the same time.
+        // The open and pulse run on the UI thread and are awaited only after the click report, so
+        // the report is sent at the same time.
         var pulseTask = MainThread.InvokeOnMainThreadAsync(async () =>
         {
 
@@ -384,7 +384,9 @@ public class LorraRoAdvertisement : View
         }
 
 
-        // Restores the default orange-brown border after the click has been reported.
+        // Restores the default orange-brown border after the click has been reported and the
+        // pulse has ended.
+        await pulseTask;
         var resetTask = MainThread.InvokeOnMainThreadAsync(() =>
         {
             if (AdFrame != null)
@@ -611,9 +613,17 @@ public class LorraRoAdvertisement : View
                       {
                           linkURL = TextEncryption.Decrypt(data[1], AppGlobal.GetPassword);
                       }
+                      else
+                      {
+                          linkURL = "";
+                      }
                       if (!String.IsNullOrEmpty(data[2]))
                       {
                           pimage = TextEncryption.Decrypt(data[2], AppGlobal.GetPassword);
+                      }
+                      else
+                      {
+                          pimage = "";
                       }
 
                       if (!String.IsNullOrEmpty(data[3]))
@@ -625,6 +635,10 @@ public class LorraRoAdvertisement : View
                       if (!String.IsNullOrEmpty(data[4]))
                       {
                           Title = TextEncryption.Decrypt(data[4], AppGlobal.GetPassword);
+                      }
+                      else
+                      {
+                          Title = "";
                       }
 
                       // The promo is reset to empty when missing so a previous offer's promo text
@@ -662,6 +676,10 @@ public class LorraRoAdvertisement : View
                       if (!String.IsNullOrEmpty(data[13]))
                       {
                           disid = data[13];
+                      }
+                      else
+                      {
+                          disid = "";
                       }
 
 
@@ -867,10 +885,9 @@ public class LorraRoAdvertisement : View
                                   else if (logodata != null)
                                   {
 
-                                      // The stream is created once and returned by the factory, so
-                                      // the logo can be read only once from it.
-                                      var stream2 = new MemoryStream(logodata);
-                                      adproviderLogo.Source = ImageSource.FromStream(() => stream2);
+                                      // The factory makes a new stream each time, so the logo can be
+                                      // read again whenever it is reloaded.
+                                      adproviderLogo.Source = ImageSource.FromStream(() => new MemoryStream(logodata));
 
                                   }
 

@@ -176,6 +176,17 @@ namespace LorraRo.Tests
             Assert.True(ad.IsTapped);
             await Until(() => int.Parse(client.GetLorraRoAdvertisementAsync(request).Result[10]) == clicks + 1);
 
+            // A later offer without a link, picture, title or display id keeps none of the last offer's.
+            var blank = await client.GetLorraRoAdvertisementAsync(request);
+            blank[1] = blank[2] = blank[4] = blank[13] = "";
+            Assert.Equal("1", await ad.RetrieveAndDisplayAd(blank));
+            Assert.False(AdGrid(ad).Children.OfType<Image>().First().IsVisible);
+            Assert.Equal("", AdGrid(ad).Children.OfType<Label>().First().Text);
+            DeviceStandIn.Tap(ad.GetControl());
+            await Task.Delay(1500);
+            Assert.Single(DeviceStandIn.OpenedUris, new Uri("https://shop.example.com/sneakers"));
+            Assert.Equal(clicks + 1, int.Parse((await client.GetLorraRoAdvertisementAsync(request))[10]));
+
             DeviceStandIn.NetworkOn = false;
             DeviceStandIn.Tap(ad.GetControl());
             await Until(() => main.Navigation.ModalStack.OfType<LorraRoPopUp>().Any(p => p.Title == "No Internet"));
