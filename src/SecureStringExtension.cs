@@ -8,7 +8,7 @@ namespace LorraRo
     /// <summary>
     /// An static class containing extension methods to convert <see cref="SecureString"/> <see cref="string"/> and vice versa.
     /// </summary>
-    static class SecureSringExtension
+    static class SecureStringExtension
     {
         /// <summary>
         /// Converts the specified secure text secure string to a string.
