@@ -28,7 +28,7 @@ public class LorraRoAdvertisement : View
     private string disid = "";
     private string producttype = "";
 
-    private Label l = null;
+    private Label titleLabel = null;
     private Image img = null;
     private Image loading = null;
     private Label promo = null;
@@ -41,7 +41,7 @@ public class LorraRoAdvertisement : View
 
     private AdDisplayType _AdDisplayType;
 
-    private Grid g = null;
+    private Grid grid = null;
 
 
     private bool EnableLocalImageStorage;
@@ -96,22 +96,22 @@ public class LorraRoAdvertisement : View
             };
 
 
-            g = new Grid
+            grid = new Grid
             {
                 Margin = 2,
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 VerticalOptions = LayoutOptions.StartAndExpand
             };
 
-                g.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
 
 
-            g.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-            g.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
 
 
 
-            l = new Label
+            titleLabel = new Label
             {
 
                 Margin = 5,
@@ -127,7 +127,7 @@ public class LorraRoAdvertisement : View
             // The title label is placed only on Normal cards; Horizontal cards show no title.
             if (_AdDisplayType == AdDisplayType.Normal)
             {
-                g.Add(l, 0, 0);
+                grid.Add(titleLabel, 0, 0);
             }
 
             img = new Image
@@ -144,7 +144,7 @@ public class LorraRoAdvertisement : View
             // The picture, the loading image, the promo and the logo frame all share cell (0,1)
             // and overlap. Order of adding sets stacking, so the promo and logo are drawn over the
             // picture.
-            g.Add(img, 0, 1);
+            grid.Add(img, 0, 1);
 
             loading = new Image
             {
@@ -158,7 +158,7 @@ public class LorraRoAdvertisement : View
             };
 
             
-            g.Add(loading, 0, 1);
+            grid.Add(loading, 0, 1);
 
 
            
@@ -179,7 +179,7 @@ public class LorraRoAdvertisement : View
 
             
 
-            g.Add(promo, 0, 1);
+            grid.Add(promo, 0, 1);
 
             adproviderLogo = new Image
             {
@@ -218,10 +218,10 @@ public class LorraRoAdvertisement : View
             };
 
             adproviderLogo_frame.Content = adproviderLogo;
-            g.Add(adproviderLogo_frame, 0, 1);
+            grid.Add(adproviderLogo_frame, 0, 1);
 
 
-            AdFrame.Content = g;
+            AdFrame.Content = grid;
 
             var tapGestureRecognizer = new TapGestureRecognizer();
             tapGestureRecognizer.Tapped += async (s, e) =>
@@ -363,19 +363,19 @@ public class LorraRoAdvertisement : View
         List<string> readydata = new List<string>();
         readydata.Add(disid);
 
-        ClientLorraRo c = new ClientLorraRo();
+        ClientLorraRo client = new ClientLorraRo();
 
 
 
-        var result = await c.LorraRoAdClicked(readydata);
+        var result = await client.LorraRoAdClicked(readydata);
 
 
         // On "-11" the click report is retried once on the next available service server.
         if (result == "-11")
         {
-            if (await c.ChangeToNextAvailableServiceServer())
+            if (await client.ChangeToNextAvailableServiceServer())
             {
-                result = await c.LorraRoAdClicked(readydata);
+                result = await client.LorraRoAdClicked(readydata);
 
             }
 
@@ -426,8 +426,8 @@ public class LorraRoAdvertisement : View
 
             // All network and file work runs on a thread-pool task; every control change inside it
             // is marshalled through MainThread, because MAUI controls may only be touched on the
-            // UI thread.
-            var task1 = Task.Run(async () =>
+            // UI thread. Its outcome is returned: "1", "-32", "-1", or the server's first field.
+            return await Task.Run(async () =>
           {
 
               if (!AppGlobal.IsInternetAvailable)
@@ -435,7 +435,7 @@ public class LorraRoAdvertisement : View
                   var networkTask = MainThread.InvokeOnMainThreadAsync(() =>
                   {
 
-                      l.Text = "Network Error";
+                      titleLabel.Text = "Network Error";
                       AdFrame.IsVisible = false;
                   });
 
@@ -464,7 +464,7 @@ public class LorraRoAdvertisement : View
 
 
                                   loading.Source = ImageSource.FromFile(AppGlobal.GetAppInternalDataPath(AppPathType.System, "1aa7e45ca216321c0.gif"));
-                                  l.Text = "Loading...";
+                                  titleLabel.Text = "Loading...";
                                   promo.Text = "";
 
                                   adproviderLogo_frame.IsVisible = false;
@@ -490,7 +490,7 @@ public class LorraRoAdvertisement : View
 
 
                           loading.Source = ImageSource.FromFile(AppGlobal.GetAppInternalDataPath(AppPathType.System, "1aa7e45ca216321c0.gif"));
-                          l.Text = "Loading...";
+                          titleLabel.Text = "Loading...";
                           promo.Text = "";
 
                           adproviderLogo_frame.IsVisible = false;
@@ -520,7 +520,7 @@ public class LorraRoAdvertisement : View
 
                   List<string> data = new List<string>();
 
-                  AppDatabase ad = new AppDatabase();
+                  AppDatabase database = new AppDatabase();
 
 
                   List<string> receivedata = new List<string>();
@@ -528,21 +528,21 @@ public class LorraRoAdvertisement : View
                   receivedata.Add(TextEncryption.Encrypt(AppGlobal.GetDeviceID(), AppGlobal.GetPassword));
 
 
-                  receivedata.Add(await ad.GetUserCountryName());
+                  receivedata.Add(await database.GetUserCountryName());
                   receivedata.Add(AppGlobal.GetProductID());
                   receivedata.Add(AppGlobal.GetUserDeviceAccessMedium().ToString());
                   receivedata.Add(this.producttype);
-                  receivedata.Add(await ad.GetUserRegionName());
-                  receivedata.Add(await ad.GetUserCityName());
+                  receivedata.Add(await database.GetUserRegionName());
+                  receivedata.Add(await database.GetUserCityName());
                   receivedata.Add(((int)_AdDisplayType).ToString());
 
-                  ClientLorraRo c = new ClientLorraRo();
+                  ClientLorraRo client = new ClientLorraRo();
 
 
 
                     if (readydata == null)
                     {
-                        data = await c.GetLorraRoAdvertisementAsync(receivedata);
+                        data = await client.GetLorraRoAdvertisementAsync(receivedata);
                     }
                     else
                     {
@@ -566,10 +566,10 @@ public class LorraRoAdvertisement : View
                   // falls through to the non-success branch.
                   if (data[0] == "-11")
                   {
-                      if (await c.ChangeToNextAvailableServiceServer())
+                      if (await client.ChangeToNextAvailableServiceServer())
                       {
 
-                          data = await c.GetLorraRoAdvertisementAsync(receivedata);
+                          data = await client.GetLorraRoAdvertisementAsync(receivedata);
 
 
 
@@ -590,7 +590,7 @@ public class LorraRoAdvertisement : View
 
                       {
                           receivedata[5] = "";
-                          data = await c.GetLorraRoAdvertisementAsync(receivedata);
+                          data = await client.GetLorraRoAdvertisementAsync(receivedata);
                       }
 
 
@@ -693,10 +693,10 @@ public class LorraRoAdvertisement : View
 
 
 
-                      int re = 0;
+                      int logoState = 0;
                       byte[] logodata = null;
 
-                      // re == 1 means the logo is on disk (already present or just downloaded);
+                      // logoState == 1 means the logo is on disk (already present or just downloaded);
                       // otherwise the raw bytes are fetched from the service as a fallback and
                       // shown from memory.
                       if (!String.IsNullOrEmpty(ProviderLogoServerFile))
@@ -705,19 +705,19 @@ public class LorraRoAdvertisement : View
                           if (System.IO.File.Exists(AppGlobal.GetAppInternalDataPath(AppPathType.System, ProviderLogoServerFile.IndexOf(".") == -1 ? ProviderLogoServerFile + ".pss" : ProviderLogoServerFile)) == false)
                           {
 
-                              re = await AppGlobal.DownloadSystemFile(ProviderLogoServerFile, AppGlobal.GetAppInternalDataPath(AppPathType.System, ProviderLogoServerFile.IndexOf(".") == -1 ? ProviderLogoServerFile + ".pss" : ProviderLogoServerFile), true, false) == 0 ? 1 : 2;
+                              logoState = await AppGlobal.DownloadSystemFile(ProviderLogoServerFile, AppGlobal.GetAppInternalDataPath(AppPathType.System, ProviderLogoServerFile.IndexOf(".") == -1 ? ProviderLogoServerFile + ".pss" : ProviderLogoServerFile), true, false) == 0 ? 1 : 2;
 
-                              if (re != 1)
+                              if (logoState != 1)
                               {
 
 
-                                  logodata = await c.GetImageFromServerAsync(ProviderLogoServerFile);
+                                  logodata = await client.GetImageFromServerAsync(ProviderLogoServerFile);
 
                               }
                           }
                           else
                           {
-                              re = 1;
+                              logoState = 1;
                           }
 
 
@@ -726,7 +726,7 @@ public class LorraRoAdvertisement : View
 
 
 
-                      byte[] img2 = null;
+                      byte[] pictureData = null;
 
 
                       int scale_width = 0, scale_height = 0;
@@ -758,21 +758,21 @@ public class LorraRoAdvertisement : View
                           {
 
 
-                              img2 = await c.DownloadWebImageAsync(pimage);
+                              pictureData = await client.DownloadWebImageAsync(pimage);
 
-                              if (img2 == null)
+                              if (pictureData == null)
                               {
 
-                                  var tdir = AppGlobal.GetAppInternalDataPath(AppPathType.TEMP, AppGlobal.GetUniqueID() + ".jpg");
+                                  var tempFile = AppGlobal.GetAppInternalDataPath(AppPathType.TEMP, AppGlobal.GetUniqueID() + ".jpg");
 
                                   // When the direct image download returns nothing, a second
                                   // attempt streams the file to a temporary .jpg and reads its
                                   // bytes back.
-                                  if (await c.DownloadLargeWebFileAsync(pimage, tdir, new System.Threading.CancellationToken(), 65000, (t, d) =>
+                                  if (await client.DownloadLargeWebFileAsync(pimage, tempFile, new System.Threading.CancellationToken(), 65000, (t, d) =>
                                   {
                                   }, false) == 1)
                                   {
-                                      img2 = await File.ReadAllBytesAsync(tdir);
+                                      pictureData = await File.ReadAllBytesAsync(tempFile);
 
                                   }
 
@@ -786,11 +786,11 @@ public class LorraRoAdvertisement : View
 
 
                           }
-                          if (img2 != null)
+                          if (pictureData != null)
                           {
 
                               //resize image ONLY WEB Image, Local Storage must not be resized!!!!!
-                              Microsoft.Maui.Graphics.Size asize = await AppGlobal.GraphicsServices.GetImageSizeAsync(img2);
+                              Microsoft.Maui.Graphics.Size asize = await AppGlobal.GraphicsServices.GetImageSizeAsync(pictureData);
 
                               // Normal cards cap width at 400, or height at 800 when the width
                               // already fits, keeping the aspect ratio; for example 1000x500
@@ -814,7 +814,7 @@ public class LorraRoAdvertisement : View
                                   {
                                       if (asize.Width >= 80)
                                       {
-                                          scale_width = Convert.ToInt32(((double)800 * ((double)asize.Width / (double)asize.Height)));
+                                          scale_width = Convert.ToInt32((800 * (asize.Width / asize.Height)));
                                           scale_height = 800;
                                       }
                                   }
@@ -835,13 +835,13 @@ public class LorraRoAdvertisement : View
                                       if (asize.Width >= 80)
                                       {
 
-                                          scale_width = Convert.ToInt32(((double)400 * ((double)asize.Width / (double)asize.Height)));
+                                          scale_width = Convert.ToInt32((400 * (asize.Width / asize.Height)));
                                           scale_height = 400;
                                       }
                                   }
                               }
 
-                              img2 = await AppGlobal.GraphicsServices.ResizeImageAsync(img2, scale_width, scale_height);
+                              pictureData = await AppGlobal.GraphicsServices.ResizeImageAsync(pictureData, scale_width, scale_height);
 
 
 
@@ -853,28 +853,28 @@ public class LorraRoAdvertisement : View
 
                               }
 
-                              var resresult = await AppGlobal.GraphicsServices.SaveImageAsync(img2, imageLocalPath, ImageFormat.PNG, scale_width, scale_height, 100);
-                              img2 = null;
+                              await AppGlobal.GraphicsServices.SaveImageAsync(pictureData, imageLocalPath, ImageFormat.PNG, scale_width, scale_height, 100);
+                              pictureData = null;
                           }
 
 
 
                       }
 
-                      // The display step reads re, logodata and imageLocalPath set above, so it
+                      // The display step reads logoState, logodata and imageLocalPath set above, so it
                       // must run after the downloads and resize have finished.
                       await MainThread.InvokeOnMainThreadAsync(async () =>
                       {
                           try
                           {
                               AdFrame.IsVisible = true;
-                              l.Text = Title;
+                              titleLabel.Text = Title;
 
                               if (!String.IsNullOrEmpty(ProviderLogoServerFile))
                               {
 
 
-                                  if (re == 1)
+                                  if (logoState == 1)
                                   {
 
 
@@ -1027,7 +1027,7 @@ public class LorraRoAdvertisement : View
                                   loading.IsAnimationPlaying = false;
                               }
 
-                              l.Text = "Loading failed!";
+                              titleLabel.Text = "Loading failed!";
                               AdFrame.IsVisible = false;
                           }
 
@@ -1050,7 +1050,7 @@ public class LorraRoAdvertisement : View
                                   loading.IsAnimationPlaying = false;
                               }
 
-                              l.Text = data[0];
+                              titleLabel.Text = data[0];
                               AdFrame.IsVisible = false;
                           }
                           catch
@@ -1077,13 +1077,6 @@ public class LorraRoAdvertisement : View
               }
 
           });
-
-
-
-
-            // The outcome of the background work: "1", "-32", "-1", or the server's first field.
-            return await task1;
-
         }
         catch (Exception ex)
         {
