@@ -242,7 +242,7 @@ namespace LorraRo
 
                 if (!string.IsNullOrEmpty(value))
                 {
-                    var result = new AppDatabase().SaveAppCountryName(TextEncryption.Encrypt(value, GetPassword));
+                    _ = new AppDatabase().SaveAppCountryName(TextEncryption.Encrypt(value, GetPassword));
                 }
             }
         }
@@ -259,7 +259,7 @@ namespace LorraRo
 
                 if (!string.IsNullOrEmpty(value))
                 {
-                    var result = new AppDatabase().SetAppUserLanguage(TextEncryption.Encrypt(value, GetPassword));
+                    _ = new AppDatabase().SetAppUserLanguage(TextEncryption.Encrypt(value, GetPassword));
                 }
             }
         }
@@ -303,7 +303,7 @@ namespace LorraRo
             if (MainThread.IsMainThread)
             {  Microsoft.Maui.Controls.Application.Current.Quit();}
             else
-            { Task selected =  MainThread.InvokeOnMainThreadAsync(() =>
+            { MainThread.InvokeOnMainThreadAsync(() =>
                         {
                             Microsoft.Maui.Controls.Application.Current.Quit();
                         });
@@ -351,7 +351,7 @@ namespace LorraRo
         /// <returns></returns>
         public static string GetEmailAddress(LorraRoEmailTypes type = LorraRoEmailTypes.support)
         {
-            return type.ToString() + "@" + GetActiveWebSiteURL.ToString().Substring(GetActiveWebSiteURL.ToString().IndexOf(".") + 1);
+            return type.ToString() + "@" + GetActiveWebSiteURL.Substring(GetActiveWebSiteURL.IndexOf(".") + 1);
         }
 
         /// <summary>
@@ -437,7 +437,6 @@ namespace LorraRo
         {
             get
             {
-                var access = Connectivity.Current.NetworkAccess;
                 if (Connectivity.Current.NetworkAccess == NetworkAccess.Internet)
                 {
                     return true;
@@ -577,7 +576,7 @@ namespace LorraRo
         /// </summary>
         static AppGlobal()
         {
-            var result = DeleteAllFolderContains(GetAppInternalDataPath(AppPathType.TEMP, ""));
+            DeleteAllFolderContains(GetAppInternalDataPath(AppPathType.TEMP, ""));
         }
 
         #endregion
@@ -646,37 +645,37 @@ namespace LorraRo
         {
 
             if (Microsoft.Maui.Devices.DeviceInfo.Platform == DevicePlatform.Android && Microsoft.Maui.Devices.DeviceInfo.Idiom == DeviceIdiom.Phone)
-                return 3;
+                return (int)UserAccessingMedium.AndroidPhone;
             else if (Microsoft.Maui.Devices.DeviceInfo.Platform == DevicePlatform.Android && Microsoft.Maui.Devices.DeviceInfo.Idiom == DeviceIdiom.Watch)
-                return 10;
+                return (int)UserAccessingMedium.AndroidWatch;
             else if (Microsoft.Maui.Devices.DeviceInfo.Platform == DevicePlatform.Android && Microsoft.Maui.Devices.DeviceInfo.Idiom == DeviceIdiom.TV)
-                return 13;
+                return (int)UserAccessingMedium.AndroidTV;
             else if (Microsoft.Maui.Devices.DeviceInfo.Platform == DevicePlatform.Android && Microsoft.Maui.Devices.DeviceInfo.Idiom == DeviceIdiom.Tablet)
-                return 7;
+                return (int)UserAccessingMedium.AndroidTablet;
 
             else if (Microsoft.Maui.Devices.DeviceInfo.Platform == DevicePlatform.iOS && Microsoft.Maui.Devices.DeviceInfo.Idiom == DeviceIdiom.Phone)
-                return 4;
+                return (int)UserAccessingMedium.iPhonePhone;
             else if (Microsoft.Maui.Devices.DeviceInfo.Platform == DevicePlatform.iOS && Microsoft.Maui.Devices.DeviceInfo.Idiom == DeviceIdiom.Watch)
-                return 11;
+                return (int)UserAccessingMedium.AppleWatch;
             else if (Microsoft.Maui.Devices.DeviceInfo.Platform == DevicePlatform.iOS && Microsoft.Maui.Devices.DeviceInfo.Idiom == DeviceIdiom.TV)
-                return 14;
+                return (int)UserAccessingMedium.AppleTV;
             else if (Microsoft.Maui.Devices.DeviceInfo.Platform == DevicePlatform.iOS && Microsoft.Maui.Devices.DeviceInfo.Idiom == DeviceIdiom.Tablet)
-                return 8;
+                return (int)UserAccessingMedium.AppleiPad;
 
             else if (Microsoft.Maui.Devices.DeviceInfo.Platform == DevicePlatform.WinUI && Microsoft.Maui.Devices.DeviceInfo.Idiom == DeviceIdiom.Phone)
-                return 5;
+                return (int)UserAccessingMedium.WindowsPhone;
             else if (Microsoft.Maui.Devices.DeviceInfo.Platform == DevicePlatform.WinUI && Microsoft.Maui.Devices.DeviceInfo.Idiom == DeviceIdiom.Watch)
-                return 12;
+                return (int)UserAccessingMedium.WindowsWatch;
             else if (Microsoft.Maui.Devices.DeviceInfo.Platform == DevicePlatform.WinUI && Microsoft.Maui.Devices.DeviceInfo.Idiom == DeviceIdiom.TV)
-                return 15;
+                return (int)UserAccessingMedium.WindowsTV;
             else if (Microsoft.Maui.Devices.DeviceInfo.Platform == DevicePlatform.WinUI && Microsoft.Maui.Devices.DeviceInfo.Idiom == DeviceIdiom.Tablet)
-                return 9;
+                return (int)UserAccessingMedium.WindowsTablet;
             else if (Microsoft.Maui.Devices.DeviceInfo.Platform == DevicePlatform.WinUI)
-                return 20;
+                return (int)UserAccessingMedium.DeskTopLaptop;
             else if (Microsoft.Maui.Devices.DeviceInfo.Platform == DevicePlatform.macOS)
-                return 16;
+                return (int)UserAccessingMedium.macOS;
             else
-                return 24;
+                return (int)UserAccessingMedium.OtherDevice;
         }
 
         /// <summary>
@@ -758,7 +757,7 @@ namespace LorraRo
             {
                 if (!Directory.Exists(DirectoryPath))
                 {
-                    DirectoryInfo di = Directory.CreateDirectory(DirectoryPath);
+                    Directory.CreateDirectory(DirectoryPath);
                 }
 
                 var filenames = Directory.GetFiles(DirectoryPath);
@@ -805,12 +804,12 @@ namespace LorraRo
                             }
 
                             //extract to temp
-                            var po1 = new ProcessingOverlayManager();
-                            po1.DisplayAsync("Extracting software updation! Please wait.");
+                            var overlay = new ProcessingOverlayManager();
+                            overlay.DisplayAsync("Extracting software updation! Please wait.");
                             
                                 if (System.IO.Directory.Exists(spath) == false)
                                 {
-                                    DirectoryInfo di = System.IO.Directory.CreateDirectory(spath);
+                                    System.IO.Directory.CreateDirectory(spath);
                                 }
 
                                 //make sure file is deleted before extraction
@@ -823,7 +822,7 @@ namespace LorraRo
                                 }
 
                                 System.Threading.Thread.Sleep(1000);
-                                po1.ProcessingText(33);
+                                overlay.ProcessingText(33);
 
                                 //Extract downloaded file
                                 ZipManager(clientPath, spath, ZipFileOps.Extract).Wait();
@@ -837,7 +836,7 @@ namespace LorraRo
                                 }
 
                                 System.Threading.Thread.Sleep(1000);
-                                po1.CurrentProcessState = ProcessingOverlayState.Done;
+                                overlay.CurrentProcessState = ProcessingOverlayState.Done;
                             
                         }
                         else
@@ -879,12 +878,12 @@ namespace LorraRo
                                 }
 
                                 //extract to temp
-                                var po1 = new ProcessingOverlayManager();
-                                po1.DisplayAsync("Extracting software updation! Please wait.");
+                                var overlay = new ProcessingOverlayManager();
+                                overlay.DisplayAsync("Extracting software updation! Please wait.");
                                 
                                     if (System.IO.Directory.Exists(spath) == false)
                                     {
-                                        DirectoryInfo di = System.IO.Directory.CreateDirectory(spath);
+                                        System.IO.Directory.CreateDirectory(spath);
                                     }
 
                                     //make sure file is deleted before extraction
@@ -897,7 +896,7 @@ namespace LorraRo
                                     }
 
                                     System.Threading.Thread.Sleep(1000);
-                                    po1.ProcessingText(33);
+                                    overlay.ProcessingText(33);
 
                                     //Extract downloaded file
                                     ZipManager(clientPath, spath, ZipFileOps.Extract).Wait();
@@ -911,7 +910,7 @@ namespace LorraRo
 
                                     System.Threading.Thread.Sleep(1000);
 
-                                    po1.CurrentProcessState = ProcessingOverlayState.Done;
+                                    overlay.CurrentProcessState = ProcessingOverlayState.Done;
                                 
                             }
 
@@ -1034,16 +1033,16 @@ namespace LorraRo
                             using HttpClient client = new HttpClient();
                             using HttpResponseMessage response = client.PostAsync(webAddress, form).Result;
 
-                            string top = response.Content.ReadAsStringAsync().Result;
+                            string reply = response.Content.ReadAsStringAsync().Result;
 
-                            System.Collections.Specialized.NameValueCollection upfiledetail2 = new System.Collections.Specialized.NameValueCollection();
-                            foreach (var field in Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(top)) upfiledetail2.Add(field.Key, field.Value);
+                            System.Collections.Specialized.NameValueCollection uploadDetails = new System.Collections.Specialized.NameValueCollection();
+                            foreach (var field in Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(reply)) uploadDetails.Add(field.Key, field.Value);
 
-                            if (!string.IsNullOrEmpty(upfiledetail2.Get("PATH")) && !string.IsNullOrEmpty(upfiledetail2.Get("FILENAME")))
+                            if (!string.IsNullOrEmpty(uploadDetails.Get("PATH")) && !string.IsNullOrEmpty(uploadDetails.Get("FILENAME")))
                             {
                                 results.Add("0");
-                                results.Add(upfiledetail2.Get("FILENAME"));
-                                results.Add(upfiledetail2.Get("PATH"));
+                                results.Add(uploadDetails.Get("FILENAME"));
+                                results.Add(uploadDetails.Get("PATH"));
                                 results.Add("");
                             }
                             else
@@ -1051,7 +1050,7 @@ namespace LorraRo
                                 results.Add("2");
                                 results.Add("");
                                 results.Add("");
-                                results.Add(upfiledetail2.Get("ERROR"));
+                                results.Add(uploadDetails.Get("ERROR"));
                             }
                         }
                     }
@@ -1280,7 +1279,7 @@ namespace LorraRo
                    }
                }
 
-               return await Task.FromResult(sresult);
+               return sresult;
 #endif
                 }
                 catch
@@ -1347,11 +1346,7 @@ namespace LorraRo
         /// <returns></returns>
         private static string FileNameExtractor(string sMain)
         {
-            string sNew = "";
-
-            sNew = sMain.Substring(sMain.LastIndexOf("\\") + 1);
-
-            return sNew;
+            return sMain.Substring(sMain.LastIndexOf("\\") + 1);
         }
 
         #endregion
