@@ -90,7 +90,7 @@ namespace LorraRo
             List<String> RecordSetData = await db.QueryScalarsAsync<String>($"SELECT DateTime as YMDHMS from SMsData ");
             await CloseDataBaseAsync(db);
             if (RecordSetData.Count > 0)
-                return DateTime.Parse((string)RecordSetData[0]);
+                return DateTime.Parse(RecordSetData[0]);
             else
                 return null;
         }
@@ -100,7 +100,7 @@ namespace LorraRo
             List<String> RecordSetData = await db.QueryScalarsAsync<String>($"SELECT DisplayGoogleAdsFromUTC as YMDHMS from SMsData ");
             await CloseDataBaseAsync(db);
             if (RecordSetData.Count > 0)
-                return DateTime.Parse((string)RecordSetData[0]);
+                return DateTime.Parse(RecordSetData[0]);
             else
                 return null;
         }
@@ -110,7 +110,7 @@ namespace LorraRo
             List<String> RecordSetData = await db.QueryScalarsAsync<String>($"SELECT AdMobID from SMsData ");
             await CloseDataBaseAsync(db);
             if (RecordSetData.Count > 0)
-                return (string)RecordSetData[0];
+                return RecordSetData[0];
             else
                 return "ca-app-pub-0000000000000000~0000000000";
         }
@@ -120,7 +120,7 @@ namespace LorraRo
             List<String> RecordSetData = await db.QueryScalarsAsync<String>($"SELECT ADMODBANNER1 from SMsData ");
             await CloseDataBaseAsync(db);
             if (RecordSetData.Count > 0)
-                return (string)RecordSetData[0];
+                return RecordSetData[0];
             else
                 return "ca-app-pub-0000000000000000/0000000001";
         }
@@ -130,7 +130,7 @@ namespace LorraRo
             List<String> RecordSetData = await db.QueryScalarsAsync<String>($"SELECT ADMODBANNER2 from SMsData ");
             await CloseDataBaseAsync(db);
             if (RecordSetData.Count > 0)
-                return (string)RecordSetData[0];
+                return RecordSetData[0];
             else
                 return "ca-app-pub-0000000000000000/0000000002";
         }
@@ -140,7 +140,7 @@ namespace LorraRo
             List<String> RecordSetData = await db.QueryScalarsAsync<String>($"SELECT ADMODInterstitial1 from SMsData ");
             await CloseDataBaseAsync(db);
             if (RecordSetData.Count > 0)
-                return (string)RecordSetData[0];
+                return RecordSetData[0];
             else
                 return "ca-app-pub-0000000000000000/0000000003";
         }
@@ -150,7 +150,7 @@ namespace LorraRo
             List<String> RecordSetData = await db.QueryScalarsAsync<String>($"SELECT ADMODInterstitial2 from SMsData ");
             await CloseDataBaseAsync(db);
             if (RecordSetData.Count > 0)
-                return (string)RecordSetData[0];
+                return RecordSetData[0];
             else
                 return "ca-app-pub-0000000000000000/0000000004";
         }
@@ -170,7 +170,7 @@ namespace LorraRo
             List<String> RecordSetData = await db.QueryScalarsAsync<String>($"SELECT InstalledVersion from SMsData");
             await CloseDataBaseAsync(db);
             if (RecordSetData.Count > 0)
-                return int.Parse((string)RecordSetData[0]);
+                return int.Parse(RecordSetData[0]);
             else
                 return 0;
         }
@@ -181,7 +181,7 @@ namespace LorraRo
             await CloseDataBaseAsync(db);
             if (RecordSetData.Count > 0)
             {
-                var latestversionNumber = (string)RecordSetData[0];
+                var latestversionNumber = RecordSetData[0];
                 return latestversionNumber.Substring(0, 1) + "." + latestversionNumber.Substring(1, 1) + "." + latestversionNumber.Substring(2, latestversionNumber.Length - 2);
             }
             else
@@ -193,9 +193,9 @@ namespace LorraRo
             List<String> RecordSetData = await db.QueryScalarsAsync<String>($"select LAT from UserLocation");
             await CloseDataBaseAsync(db);
             if (RecordSetData.Count > 0)
-                return double.Parse((string)RecordSetData[0]);
+                return double.Parse(RecordSetData[0]);
             else
-                return (double)0.0;
+                return 0.0;
         }
         public async Task<double> GetUserLongitude()
         {
@@ -203,9 +203,9 @@ namespace LorraRo
             List<String> RecordSetData = await db.QueryScalarsAsync<String>($"select LON from UserLocation");
             await CloseDataBaseAsync(db);
             if (RecordSetData.Count > 0)
-                return double.Parse((string)RecordSetData[0]);
+                return double.Parse(RecordSetData[0]);
             else
-                return (double)0.0;
+                return 0.0;
         }
         public async Task<string> GetUserEmailAddress()
         {
@@ -213,7 +213,7 @@ namespace LorraRo
             List<String> RecordSetData = await db.QueryScalarsAsync<String>($"select UserEmailAddress from UserLocation");
             await CloseDataBaseAsync(db);
             if (RecordSetData.Count > 0)
-                return (string)RecordSetData[0];
+                return RecordSetData[0];
             else
                 return "";
         }
@@ -223,7 +223,7 @@ namespace LorraRo
             List<String> RecordSetData = await db.QueryScalarsAsync<String>($"select UserPhoneNumber from UserLocation");
             await CloseDataBaseAsync(db);
             if (RecordSetData.Count > 0)
-                return (string)RecordSetData[0];
+                return RecordSetData[0];
             else
                 return "";
         }
@@ -233,7 +233,7 @@ namespace LorraRo
             List<String> RecordSetData = await db.QueryScalarsAsync<String>($"select UserLorraRoPassword from UserLocation");
             await CloseDataBaseAsync(db);
             if (RecordSetData.Count > 0)
-                return (string)RecordSetData[0];
+                return RecordSetData[0];
             else
                 return "";
         }
@@ -264,7 +264,7 @@ namespace LorraRo
             List<String> RecordSetData = await db.QueryScalarsAsync<String>($"SELECT IsLorraRoAdsEnabled from SMsData");
             await CloseDataBaseAsync(db);
             if (RecordSetData.Count > 0)
-                return int.Parse((string)RecordSetData[0]) == 1;
+                return int.Parse(RecordSetData[0]) == 1;
             else
                 return false;
         }
@@ -274,7 +274,7 @@ namespace LorraRo
             List<String> RecordSetData = await db.QueryScalarsAsync<String>($"SELECT IsGoogleAdsEnabled from SMsData");
             await CloseDataBaseAsync(db);
             if (RecordSetData.Count > 0)
-                return int.Parse((string)RecordSetData[0]) == 1;
+                return int.Parse(RecordSetData[0]) == 1;
             else
                 return false;
         }
@@ -284,7 +284,7 @@ namespace LorraRo
             List<String> RecordSetData = await db.QueryScalarsAsync<String>($"select userSelectedApp_CountryName from SMsData");
             await CloseDataBaseAsync(db);
             if (RecordSetData.Count > 0)
-                return (string)RecordSetData[0];
+                return RecordSetData[0];
             else
                 return "";
         }
@@ -294,7 +294,7 @@ namespace LorraRo
             List<String> RecordSetData = await db.QueryScalarsAsync<String>($"select REGION from UserLocation");
             await CloseDataBaseAsync(db);
             if (RecordSetData.Count > 0)
-                return HelpDB.CheckStringValue((string)RecordSetData[0]);
+                return HelpDB.CheckStringValue(RecordSetData[0]);
             else
                 return "";
         }
@@ -305,7 +305,7 @@ namespace LorraRo
             await CloseDataBaseAsync(db);
             if (RecordSetData.Count > 0)
             {
-                return HelpDB.CheckStringValue((string)RecordSetData[0]);
+                return HelpDB.CheckStringValue(RecordSetData[0]);
             }
             else
                 return "";
@@ -317,7 +317,7 @@ namespace LorraRo
             await CloseDataBaseAsync(db);
             if (RecordSetData.Count > 0)
             {
-                return HelpDB.CheckStringValue((string)RecordSetData[0]);
+                return HelpDB.CheckStringValue(RecordSetData[0]);
             }
             else
                 return "";
@@ -328,7 +328,7 @@ namespace LorraRo
             List<String> RecordSetData = await db.QueryScalarsAsync<String>($"SELECT Country from UserLocation");
             await CloseDataBaseAsync(db);
             if (RecordSetData.Count > 0)
-                return HelpDB.CheckStringValue((string)RecordSetData[0]);
+                return HelpDB.CheckStringValue(RecordSetData[0]);
             else
                 return "";
         }
@@ -406,7 +406,7 @@ namespace LorraRo
             List<String> RecordSetData = await db.QueryScalarsAsync<String>($"SELECT last_server_reached from SMsData");
             await CloseDataBaseAsync(db);
             if (RecordSetData.Count > 0)
-                return DateTime.Parse((string)RecordSetData[0]);
+                return DateTime.Parse(RecordSetData[0]);
             else
                 return DateTime.MinValue;
         }
@@ -416,7 +416,7 @@ namespace LorraRo
             List<String> RecordSetData = await db.QueryScalarsAsync<String>($"select FailedTimesSinceLastCommunication from SMsData");
             await CloseDataBaseAsync(db);
             if (RecordSetData.Count > 0)
-                return int.Parse((string)RecordSetData[0]);
+                return int.Parse(RecordSetData[0]);
             else
                 return 0;
         }
@@ -426,7 +426,7 @@ namespace LorraRo
             List<String> RecordSetData = await db.QueryScalarsAsync<String>($"select julianday('now')-julianday(last_server_reached) from SMsData");
             await CloseDataBaseAsync(db);
             if (RecordSetData.Count > 0)
-                return (int)double.Parse((string)RecordSetData[0]);
+                return (int)double.Parse(RecordSetData[0]);
             else
                 return 2;
         }

@@ -76,7 +76,7 @@ namespace LorraRo
         {
             if (titletext != null)
             {
-                bool b = titlebarGrid!.Children.Remove(titletext);
+                titlebarGrid!.Children.Remove(titletext);
                 titletext = null;
             }
             titlebarGrid!.Add(view, 0, 0);
@@ -220,7 +220,7 @@ namespace LorraRo
                 }
                 else
                 {
-                    var task = MainThread.InvokeOnMainThreadAsync(delegate
+                    MainThread.InvokeOnMainThreadAsync(delegate
                     {
                         processingAnimation = new ProcessingCircleAnimation(30, AppGlobal.GetAppInternalDataPath(AppPathType.Icons, "lorraro_star.png"), ProcessingAnimationType.RotatingAnimation);
                         processingAnimation.IsVisible = true;
@@ -239,7 +239,7 @@ namespace LorraRo
                 }
                 else
                 { 
-                    var task = MainThread.InvokeOnMainThreadAsync(delegate
+                    MainThread.InvokeOnMainThreadAsync(delegate
                     {
                         processingAnimation.IsVisible = true;
                     });
@@ -259,7 +259,7 @@ namespace LorraRo
                 }
                 else
                 {
-                    var task = MainThread.InvokeOnMainThreadAsync(delegate
+                    MainThread.InvokeOnMainThreadAsync(delegate
                     {
                         processingAnimation.IsVisible = false;
                     });
@@ -290,7 +290,7 @@ namespace LorraRo
             }
             else
             {
-                var task = MainThread.InvokeOnMainThreadAsync(delegate
+                MainThread.InvokeOnMainThreadAsync(delegate
                 {
                     if (titlebarGrid != null)
                         Shell.SetTitleView(this, titlebarGrid);
@@ -314,7 +314,7 @@ namespace LorraRo
             }
             else
             {
-                var task = MainThread.InvokeOnMainThreadAsync( delegate {
+                MainThread.InvokeOnMainThreadAsync( delegate {
                     SetBackgroundImage();
                     if (titlebarGrid != null)
                         Shell.SetTitleView(this, titlebarGrid);
@@ -338,7 +338,7 @@ namespace LorraRo
             }
             else
             {
-                var task = MainThread.InvokeOnMainThreadAsync(delegate
+                MainThread.InvokeOnMainThreadAsync(delegate
                 {
                     if (titlebarGrid != null)
                         Shell.SetTitleView(this, null);
@@ -377,7 +377,7 @@ namespace LorraRo
                 // For example, 1080x2400 gives portrait, while 2400x1080 or a square screen gives
                 // landscape.
                 if (!string.IsNullOrEmpty(AppGlobal.PageBackGroundPortraitImageFileName) && !string.IsNullOrEmpty(AppGlobal.PageBackGroundLandscapeImageFileName))
-                    path = (float)AppGlobal.ScreenDisplayWidth < (float)AppGlobal.ScreenDisplayHeight ? AppGlobal.GetAppInternalDataPath(AppPathType.System, AppGlobal.PageBackGroundPortraitImageFileName)
+                    path = AppGlobal.ScreenDisplayWidth < AppGlobal.ScreenDisplayHeight ? AppGlobal.GetAppInternalDataPath(AppPathType.System, AppGlobal.PageBackGroundPortraitImageFileName)
                         : AppGlobal.GetAppInternalDataPath(AppPathType.System, AppGlobal.PageBackGroundLandscapeImageFileName);
             }
 

@@ -39,12 +39,12 @@ namespace LorraRo
             // Half the size as the corner radius turns the rounded rectangle into a circle. For
             // example, size 100 gives radius 50. The border itself is size − 2, so the curve is a
             // little rounder than a true half.
-            int direction = Convert.ToInt32(size / 2);
+            int radius = size / 2;
             this.border.StrokeShape = new RoundRectangle
             {
-                CornerRadius = new CornerRadius(direction, direction, direction, direction),
+                CornerRadius = new CornerRadius(radius, radius, radius, radius),
 
-            }; ;
+            };
             this.border.Content = imageview;
             this.border.StrokeThickness = 0;
             this.Content = border; 
@@ -265,7 +265,7 @@ namespace LorraRo
                 {
                     await MainThread.InvokeOnMainThreadAsync(async () =>
                     {
-                        this.border.StrokeThickness = 0; ;
+                        this.border.StrokeThickness = 0;
                         this.border.Scale = 1;
                         this.border.Rotation = 0;
                     });
