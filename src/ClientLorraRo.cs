@@ -30,11 +30,11 @@ namespace LorraRo
         /// <summary>
         /// The last advertisement reply per product that is not empty or "error" (failure codes included), shared by all clients; answers "" for a key never set.
         /// </summary>
-        private static readonly AdCache mydata = new AdCache();
+        private static readonly AdCache adCache = new AdCache();
         /// <summary>
         /// The ad cache's time span, in minutes.
         /// </summary>
-        private const int pvtveryshort = 5;
+        private const int AdCacheMinutes = 5;
 
         public ClientLorraRo()
         {
@@ -128,10 +128,10 @@ namespace LorraRo
             Param["productid"] = ProductID;
             var bytes = _FormBuilder.GetBytes(Param);
             var dataString = await BytesToString(bytes);
-            var x = await PostTestAsync(dataString);
-            return await BytesToString(x.ConvertToBytes());
+            var replyText = await PostToServerAsync(dataString);
+            return await BytesToString(replyText.ConvertToBytes());
         }
-        private async Task<string> PostTestAsync(string _Data)
+        private async Task<string> PostToServerAsync(string _Data)
         {
             string HostURL = ServerServiceURL + "fpush/post.php";
             HttpResponseMessage response;
@@ -288,8 +288,8 @@ namespace LorraRo
             _Data.Add("9");
             _Data.Add(From);
             _Data.Add(To);
-            List<string> rFile = await AppComSecuredAsync(_Data);
-            return rFile.ElementAtOrDefault(1) ?? "";
+            List<string> reply = await AppComSecuredAsync(_Data);
+            return reply.ElementAtOrDefault(1) ?? "";
         }
         /// <summary>
         /// Retrieves the exchange rate currency list from the server.
@@ -299,15 +299,15 @@ namespace LorraRo
         {
             List<string> _Data = new List<string>();
             _Data.Add("8");
-            List<string> rFile = await AppComSecuredAsync(_Data);
-            return rFile;
+            List<string> reply = await AppComSecuredAsync(_Data);
+            return reply;
         }
         #endregion
 
         #region ADVERTS
         public async Task<List<string>> AppComSecuredAsync(List<string> _Data)
         {
-            List<string> rFile = new List<string>();
+            List<string> reply = new List<string>();
             try
             {
                 IDictionary<string, string> Param = new Dictionary<string, string>();
@@ -316,13 +316,13 @@ namespace LorraRo
                 Param["ok"] = "ok";
                 var bytes = _FormBuilder.GetBytes(Param);
                 var dataString = await BytesToString(bytes);
-                var x = await PostTestAsync(String.Join("|", _Data));
-                var resp = await BytesToString(x.ConvertToBytes());
-                rFile = resp.Split('|').ToList();
-                return rFile;
+                var replyText = await PostToServerAsync(String.Join("|", _Data));
+                var resp = await BytesToString(replyText.ConvertToBytes());
+                reply = resp.Split('|').ToList();
+                return reply;
             }
             catch (Exception e) { }
-            return rFile;
+            return reply;
         }
         public async Task<List<string>> GetGoogleAdsIDsAsync(List<string> _data)
         {
@@ -332,8 +332,8 @@ namespace LorraRo
             {
                 _Data.Add(s);
             }
-            List<string> rFile = await AppComSecuredAsync(_Data);
-            return rFile;
+            List<string> reply = await AppComSecuredAsync(_Data);
+            return reply;
         }
         /// <summary>
         /// Gets the 5 lorraro advertisements based on 
@@ -346,18 +346,13 @@ namespace LorraRo
             {
                 _Data.Add(s);
             }
-            List<List<string>> rFile = new List<List<string>>();
-            List<string> s1 = await GetLorraRoAdvertisementAsync(_Data);
-            List<string> s2 = await GetLorraRoAdvertisementAsync(_Data);
-            List<string> s3 = await GetLorraRoAdvertisementAsync(_Data);
-            List<string> s4 = await GetLorraRoAdvertisementAsync(_Data);
-            List<string> s5 = await GetLorraRoAdvertisementAsync(_Data);
-            rFile.Add(s1);
-            rFile.Add(s2);
-            rFile.Add(s3);
-            rFile.Add(s4);
-            rFile.Add(s5);
-            return rFile;
+            List<List<string>> adverts = new List<List<string>>();
+            adverts.Add(await GetLorraRoAdvertisementAsync(_Data));
+            adverts.Add(await GetLorraRoAdvertisementAsync(_Data));
+            adverts.Add(await GetLorraRoAdvertisementAsync(_Data));
+            adverts.Add(await GetLorraRoAdvertisementAsync(_Data));
+            adverts.Add(await GetLorraRoAdvertisementAsync(_Data));
+            return adverts;
         }
         /// <summary>
         /// Gets the 10 lorraro advertisements based on 
@@ -370,28 +365,18 @@ namespace LorraRo
             {
                 _Data.Add(s);
             }
-            List<List<string>> rFile = new List<List<string>>();
-            List<string> s1 = await GetLorraRoAdvertisementAsync(_Data);
-            List<string> s2 = await GetLorraRoAdvertisementAsync(_Data);
-            List<string> s3 = await GetLorraRoAdvertisementAsync(_Data);
-            List<string> s4 = await GetLorraRoAdvertisementAsync(_Data);
-            List<string> s5 = await GetLorraRoAdvertisementAsync(_Data);
-            List<string> s6 = await GetLorraRoAdvertisementAsync(_Data);
-            List<string> s7 = await GetLorraRoAdvertisementAsync(_Data);
-            List<string> s8 = await GetLorraRoAdvertisementAsync(_Data);
-            List<string> s9 = await GetLorraRoAdvertisementAsync(_Data);
-            List<string> s10 = await GetLorraRoAdvertisementAsync(_Data);
-            rFile.Add(s1);
-            rFile.Add(s2);
-            rFile.Add(s3);
-            rFile.Add(s4);
-            rFile.Add(s5);
-            rFile.Add(s6);
-            rFile.Add(s7);
-            rFile.Add(s8);
-            rFile.Add(s9);
-            rFile.Add(s10);
-            return rFile;
+            List<List<string>> adverts = new List<List<string>>();
+            adverts.Add(await GetLorraRoAdvertisementAsync(_Data));
+            adverts.Add(await GetLorraRoAdvertisementAsync(_Data));
+            adverts.Add(await GetLorraRoAdvertisementAsync(_Data));
+            adverts.Add(await GetLorraRoAdvertisementAsync(_Data));
+            adverts.Add(await GetLorraRoAdvertisementAsync(_Data));
+            adverts.Add(await GetLorraRoAdvertisementAsync(_Data));
+            adverts.Add(await GetLorraRoAdvertisementAsync(_Data));
+            adverts.Add(await GetLorraRoAdvertisementAsync(_Data));
+            adverts.Add(await GetLorraRoAdvertisementAsync(_Data));
+            adverts.Add(await GetLorraRoAdvertisementAsync(_Data));
+            return adverts;
         }
         /// <summary>
         /// Retrieves a LorraRo advertisement based on the provided data.
@@ -401,12 +386,12 @@ namespace LorraRo
         {
             try
             {
-                string rad = _data[3].ToLower();
+                string productKey = _data[3].ToLower();
                 DateTime dt = DateTime.Now;
-                dt = dt.AddMinutes(pvtveryshort);
-                if (!string.IsNullOrEmpty(mydata[rad + "_palt"]) && dt <= DateTime.Now)
+                dt = dt.AddMinutes(AdCacheMinutes);
+                if (!string.IsNullOrEmpty(adCache[productKey + "_palt"]) && dt <= DateTime.Now)
                 {
-                    return mydata[rad + "_palt"].Split('|').ToList();
+                    return adCache[productKey + "_palt"].Split('|').ToList();
                 }
                 else
                 {
@@ -419,14 +404,14 @@ namespace LorraRo
                     List<string> resp = await AppComSecuredAsync(_Data);
                     if (!string.IsNullOrEmpty(resp[0]) && resp[0] != "error")
                     {
-                        mydata[rad + "_palt"] = string.Join("|", resp);
-                        mydata[rad + "_palt_usable"] = "True";
-                        mydata[rad + "_palt_time"] = DateTime.Now.ToString();
+                        adCache[productKey + "_palt"] = string.Join("|", resp);
+                        adCache[productKey + "_palt_usable"] = "True";
+                        adCache[productKey + "_palt_time"] = DateTime.Now.ToString();
                         return resp;
                     }
                     else
                     {
-                        string res = mydata[rad + "_palt"];
+                        string res = adCache[productKey + "_palt"];
                         if (string.IsNullOrEmpty(res))
                         {
                             res = "|||";
@@ -715,13 +700,13 @@ namespace LorraRo
             bool reDownload = false;
             try{
                 string ApiLink = ServerServiceURL + $"fpush/{contentType}/{LorraRoServerFileName}";
-                var response2 = await client.GetAsync(ApiLink);
-                if (response2.IsSuccessStatusCode)
+                var probe = await client.GetAsync(ApiLink);
+                if (probe.IsSuccessStatusCode)
                 {
                 }
                 else
                 {
-                    switch (response2.StatusCode)
+                    switch (probe.StatusCode)
                     {
                         case HttpStatusCode.InternalServerError:
                             reDownload = true;
