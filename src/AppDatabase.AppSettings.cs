@@ -944,7 +944,7 @@ namespace LorraRo
         {
             try
             {
-                using (SQLiteConnection conn = new SQLiteConnection(AppGlobal.GetAppInternalDataPath(AppPathType.System, "SYSDATA.db3"), true))
+                using (SQLiteConnection conn = new SQLiteConnection(AppGlobal.GetAppInternalDataPath(AppPathType.System, GlobalStaticStringVariables.SystemDatabaseFilename), true))
                 {
                     if (conn != null)
                     {

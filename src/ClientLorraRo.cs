@@ -192,14 +192,14 @@ namespace LorraRo
             {
                 try
                 {
-                    isActiveURLAvailable = await PingServerAsync($"{_srv[server].Key}");
+                    isActiveURLAvailable = await PingServerAsync(_srv[server].Key);
                     if (isActiveURLAvailable == false)
                     {
                         continue;
                     }
                     using (var client = new HttpClient())
                     {
-                        var response = await client.GetAsync(new Uri($"{_srv[server].Key}"));
+                        var response = await client.GetAsync(new Uri(_srv[server].Key));
                         string IPAddress_String = await response.Content.ReadAsStringAsync();
                         if (server == ExternalIPAddressRetrievalServers.IPInfo || server == ExternalIPAddressRetrievalServers.IPify)
                         {
@@ -242,7 +242,7 @@ namespace LorraRo
                                 {
                                     try
                                     {
-                                        formattedIPEstimate = $"{(formattedIPEstimate == "" ? $"{(formattedIPEstimate == "" ? $"{int.Parse(str)}" : $"{formattedIPEstimate}.{str}")}" : $"{formattedIPEstimate}.{str}")}";
+                                        formattedIPEstimate = formattedIPEstimate == "" ? $"{int.Parse(str)}" : $"{formattedIPEstimate}.{str}";
                                     }
                                     catch (Exception ex)
                                     {
@@ -251,7 +251,7 @@ namespace LorraRo
                                 }
                                 if (formattedIPEstimate.Contains("."))
                                 {
-                                    responsestring = $"{(formattedIPEstimate == "" ? $"{(IPAddress_String == "" ? "" : $"{_srv[server].Value}{IPAddress_String}")}" : $"{formattedIPEstimate}")}";
+                                    responsestring = formattedIPEstimate;
                                     break;
                                 }
                             }
