@@ -6,7 +6,7 @@ using Microsoft.Maui.Storage;
 
 namespace LorraRo.Tests
 {
-    /// <summary>AppGlobal's helpers (jobs 16 to 23).</summary>
+    /// <summary>AppGlobal's helpers.</summary>
     public class AppGlobalTests : StandInTest
     {
         [Fact]

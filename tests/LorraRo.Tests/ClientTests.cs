@@ -9,7 +9,7 @@ using Microsoft.AspNetCore.Http;
 
 namespace LorraRo.Tests
 {
-    /// <summary>ClientLorraRo against the server stand-in (jobs 1 to 11).</summary>
+    /// <summary>ClientLorraRo against the server stand-in.</summary>
     public class ClientTests : StandInTest
     {
         private readonly ClientLorraRo client;

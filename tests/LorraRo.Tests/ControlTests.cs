@@ -2,7 +2,7 @@ using LorraRo.Stubs;
 
 namespace LorraRo.Tests
 {
-    /// <summary>The controls and SecureStringExtension (jobs 24 to 27).</summary>
+    /// <summary>The controls and SecureStringExtension.</summary>
     public class ControlTests : StandInTest
     {
         [Fact]

@@ -1,6 +1,6 @@
 namespace LorraRo.Tests
 {
-    /// <summary>AppDatabase on the local SQLite store (jobs 12 to 15).</summary>
+    /// <summary>AppDatabase on the local SQLite store.</summary>
     public class DatabaseTests : StandInTest
     {
         private readonly AppDatabase db;
