@@ -513,9 +513,9 @@ namespace LorraRo
                     fileContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
                     {
                         Name = "file",
-                        FileName = $"{filename}"
+                        FileName = filename
                     };
-                    formData.Add(fileContent, "file", $"{filename}"); // Key and File Name here
+                    formData.Add(fileContent, "file", filename); // Key and File Name here
                     formData.Add(new StringContent(filetype.ToString().Replace("_", " ")), "utaskkey");
                     formData.Add(new StringContent(userid), "userid");
 
@@ -564,11 +564,10 @@ namespace LorraRo
         }
         private async Task<string> BytesToString(byte[] bytes)
         {
-            var output = await Task.Run(() =>
+            return await Task.Run(() =>
            {
                return System.Text.Encoding.UTF8.GetString(bytes);
            });
-            return output;
         }
         /// <summary>
         /// Uploads a file to the LorraRo server asynchronously.
@@ -610,9 +609,9 @@ namespace LorraRo
                         fileContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
                         {
                             Name = "file",
-                            FileName = "" + filename + ""
+                            FileName = filename
                         };
-                        formData.Add(fileContent, "file", "" + filename + ""); // Key and File Name here
+                        formData.Add(fileContent, "file", filename); // Key and File Name here
                         formData.Add(new StringContent(filetype.ToString().Replace("_", " ")), "utaskkey");
                         formData.Add(new StringContent(userid), "userid");
 
@@ -622,9 +621,9 @@ namespace LorraRo
                         _Data.Add("0");
                         _Data.Add("");
                         var fileBytes = FileToBytes(formData);
-                        _Data.Add("" + fileBytes.Length + "");
+                        _Data.Add(fileBytes.Length.ToString());
                         TimeSpan ts = DateTime.Now - DateTime.Now.AddYears(-2);
-                        _Data.Add("" + ts.TotalSeconds + "");
+                        _Data.Add(ts.TotalSeconds.ToString());
 
                         try
                         {
